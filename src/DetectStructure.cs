@@ -1,0 +1,13 @@
+/*
+ * Holds an enemy reference; its trigger handler does nothing.
+ */
+using UnityEngine;
+
+public class DetectStructure : MonoBehaviour {
+
+	public EnemyClass enemy;
+
+
+	void OnTriggerEnter(Collider other) {
+	}
+}

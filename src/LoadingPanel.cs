@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class LoadingPanel : MonoBehaviour {
+    public GameObject gridTrail;
+    public GameObject gridGlitter;
+
+    private void Start() {
+    }
+
+    private void Update() {
+    }
+}

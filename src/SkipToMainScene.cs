@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class SkipToMainScene : MonoBehaviour
+{
+    // Use this for initialization
+    void Start()
+    {
+        SceneManager.LoadScene("Main");
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class StructureHealth : HealthScript
+{
+    public StructureHealth()
+    {
+
+    }
+
+    public override void Death()
+    {
+        base.Death();
+        Debug.LogWarning("Death extended");
+    }
+}
