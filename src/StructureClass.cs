@@ -496,7 +496,7 @@ public class StructureClass : MonoBehaviour {
 		AudioManager.instance.PlayBuildButtonPress ();
 		gameController.uiController.structureInfoPanelManager.ShowStructureInfo(structureType, this);
 		if (gameController.structureInfoShownEvent != null) {
-			gameController.structureInfoShownEvent (gameObject.GetInstanceID ());
+			gameController.structureInfoShownEvent.Invoke (gameObject.GetInstanceID ());
 		}
 	}
 
@@ -508,7 +508,7 @@ public class StructureClass : MonoBehaviour {
 		SendUpgradeNotification ();
 		gameController.mobileAnalyticsManager.EventStructureUpgraded (structureType, structureLevel);
 		if (gameController.buildStartedEvent != null) {
-			gameController.buildStartedEvent (gameObject.GetInstanceID ());
+			gameController.buildStartedEvent.Invoke (gameObject.GetInstanceID ());
 		}
 	}
 
@@ -547,7 +547,7 @@ public class StructureClass : MonoBehaviour {
 		}
 		Destroy (buildingGroup);
 		if (gameController.buildCompleteEvent != null) {
-			gameController.buildCompleteEvent (gameObject.GetInstanceID ());
+			gameController.buildCompleteEvent.Invoke (gameObject.GetInstanceID ());
 		}
 		gameController.RecalculateCleanAirStar ();
 	}
