@@ -87,7 +87,7 @@ namespace GameHost
 					for (i = a.Length - 1; i >= 1 && f == null; i--) f = Find<InputField>(string.Join(" ", a.Skip(1).Take(i)), out why);
 					if (f == null) return why;
 					f.text = string.Join(" ", a.Skip(i + 2));
-					f.onValueChanged?.Invoke(f.text); f.onEndEdit?.Invoke(f.text); Run(0.3f);
+					f.onEndEdit.Invoke(f.text); Run(0.3f);
 					return "typed into " + Screen.PathOf(f.transform);
 				}
 				case "toggle":
@@ -159,6 +159,8 @@ namespace GameHost
 			var all = Screen.All().Select(t => t.GetComponent<T>()).Where(c => c != null).ToList();
 			var hits = all.Where(c => Screen.PathOf(c.transform) == path).ToList();
 			if (hits.Count == 0) hits = all.Where(c => ("/" + Screen.PathOf(c.transform)).EndsWith("/" + path)).ToList();
+			foreach (var cmp in new[] { StringComparison.Ordinal, StringComparison.OrdinalIgnoreCase })
+				if (hits.Count == 0) hits = all.Where(c => Screen.Visible(c.transform) && c.GetComponentInChildren<Text>() is Text t && t.text.Equals(path, cmp)).ToList();
 			var live = hits.Where(c => c.gameObject.activeInHierarchy).ToList();
 			why = hits.Count == 0 ? "no " + typeof(T).Name + " at " + path : live.Count == 0 ? typeof(T).Name + " " + Screen.PathOf(hits[0].transform) + " is inactive" : null;
 			if (live.Count > 1) { why = "ambiguous: " + string.Join(", ", live.Select(c => Screen.PathOf(c.transform))); return null; }

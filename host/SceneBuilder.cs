@@ -25,6 +25,7 @@ namespace GameHost
 		{
 			Engine.SceneLoader = name => Build();
 			UnityEngine.Screen.width = 1920; UnityEngine.Screen.height = 1080;
+			System.IO.Directory.CreateDirectory(Application.persistentDataPath);
 			Roots.RemoveAll(r => !r);
 			made.Clear();
 			if (!prefabs) BuildPrefabs();
@@ -41,7 +42,6 @@ namespace GameHost
 			var gcGo = Root("GameController", typeof(GameController), typeof(AWSMobileAnalytics), typeof(AWSSNSManager), typeof(NotificationManager), typeof(UnityAdsManager));
 			gcGo.tag = "GameController";
 			var gc = gcGo.GetComponent<GameController>();
-			var cs = Root("CloudServices", typeof(CloudServicesManager), typeof(LambdaServices), typeof(EmailService)).GetComponent<CloudServicesManager>();
 			var mapGo = Root("Map", typeof(MapClass));
 			var map = mapGo.GetComponent<MapClass>();
 			map.backgroundImage = Make(mapGo.transform, "Background", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
@@ -61,6 +61,8 @@ namespace GameHost
 			Root("EveryplayManager", typeof(EveryplayManager));
 			Root("FailRestartManager", typeof(FailRestartManager));
 			Root("UnityIAPManager", typeof(UnityIAPManager));
+			// Last: its Start loads the player's data, which needs the map's and the GameController's Start to have run.
+			var cs = Root("CloudServices", typeof(CloudServicesManager), typeof(LambdaServices), typeof(EmailService)).GetComponent<CloudServicesManager>();
 
 			gc.solarFieldStruct = templates["StructSolarField"]; gc.solarTurretStruct = templates["StructSolarTurret"];
 			gc.connectorStruct = templates["StructConnector"]; gc.batteryStruct = templates["StructBattery"];
@@ -81,13 +83,13 @@ namespace GameHost
 			foreach (var v in made.OfType<GoogleVisionApiManager>()) if (VisionUrl != null) { v.url = VisionUrl; v.apiKey = "stand-in"; }
 			Bind(ui, cs, gc, map);
 			foreach (var name in new[] { "dialogPanel", "toolTipPanel", "dragHud", "endSimulationManager", "simulateUIManager", "programSimulationManager", "worldMapManager",
-				"novisShopManager", "settingsPanelManager", "triviaManager", "structureInfoPanelManager", "structureMenuManager", "moreSparqsManager", "loginPanelManager",
+				"settingsPanelManager", "triviaManager", "structureInfoPanelManager", "structureMenuManager", "moreSparqsManager", "loginPanelManager",
 				"frenemyPanelManager", "systemLogsPanel" })
 				Obj(typeof(UIController).GetField(name).GetValue(ui))?.SetActive(false);
 			ui.modalPanelGenerator.modalPanel.gameObject.SetActive(false);
 
 			// Awake order: the tagged GameController and UI hub first (others find them in Awake), then the rest.
-			foreach (var r in Roots.OrderBy(r => r.tag == "Untagged" ? 1 : 0).ToList()) if (r && !r.activeSelf) r.SetActive(true);
+			foreach (var r in Roots.OrderBy(r => r.tag == "GameController" ? 0 : r.tag == "UiController" ? 1 : 2).ToList()) if (r && !r.activeSelf) r.SetActive(true);
 		}
 
 		static GameObject Obj(object o) => o is GameObject g ? g : o is Component c ? c.gameObject : null;
@@ -186,7 +188,7 @@ namespace GameHost
 			if (fieldComps.TryGetValue(owner.GetType().Name + "." + n, out var fc) && fc == null) return owner.gameObject.AddComponent(ft);
 			var comps = fc ?? (!isComp || ft == typeof(Transform) || ft == typeof(RectTransform) ? new Type[0] : ft == typeof(Button) ? new[] { typeof(Image), ft } : new[] { ft });
 			var g = Make(owner.transform, n == "button" ? owner.name + " Button" : Nice(n), comps);
-			Decorate(g, n);
+			Decorate(g);
 			created.AddRange(g.GetComponents<MonoBehaviour>());
 			return ft == typeof(GameObject) ? g : ft == typeof(Transform) || ft == typeof(RectTransform) ? g.transform : g.GetComponent(ft);
 		}
@@ -203,9 +205,9 @@ namespace GameHost
 		};
 
 		// What a UI control carries in its scene: a label under a button, a caption under a dropdown, a text under an input.
-		static void Decorate(GameObject g, string n)
+		static void Decorate(GameObject g)
 		{
-			if ((g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null) && g.GetComponent<Text>() == null) Add<Text>(g.transform, "Text").text = Nice(n).Replace(" Button", "");
+			if ((g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null) && g.GetComponent<Text>() == null) Add<Text>(g.transform, "Text").text = g.name.Replace(" Button", "");
 			if (g.GetComponent<InputField>() is InputField i) i.textComponent = Add<Text>(g.transform, "Text");
 			if (g.GetComponent<Dropdown>() is Dropdown d) d.captionText = Add<Text>(g.transform, "Label");
 		}
@@ -224,8 +226,8 @@ namespace GameHost
 			["HealthbarPrefab"] = new[] { typeof(RectTransform), typeof(Image) },
 			["enemiesUsedPrefab"] = new[] { typeof(RectTransform), typeof(EnemiesUsedPanel) },
 			["frenemyButtonPrefab"] = new[] { typeof(RectTransform), typeof(FrenemyButtonManager) },
-			["optionButtonPrefab"] = new[] { typeof(RectTransform), typeof(MoreSparqsOptionButtonManager) },
-			["supplyPackPrefab"] = new[] { typeof(RectTransform), typeof(SupplyPackPanelManager) },
+			["optionButtonPrefab"] = new[] { typeof(RectTransform), typeof(MoreSparqsOptionButtonManager), typeof(CloneName) },
+			["supplyPackPrefab"] = new[] { typeof(RectTransform), typeof(SupplyPackPanelManager), typeof(CloneName) },
 			["packContentsPrefab"] = new[] { typeof(RectTransform), typeof(PackContentsPanelManager) },
 		};
 
@@ -240,6 +242,11 @@ namespace GameHost
 			bool was = inPrefab; inPrefab = true;
 			foreach (var c in g.GetComponents<MonoBehaviour>()) WireAll(c);
 			inPrefab = was;
+			if (g.GetComponent<LogPanel>() is LogPanel log)
+			{
+				UnityEditor.Events.UnityEventTools.AddPersistentListener(log.replayButton.onClick, log.LaunchReplay);
+				UnityEditor.Events.UnityEventTools.AddPersistentListener(log.noReplayText.GetComponent<Button>().onClick, log.ShowModalReplayLocked);
+			}
 			return g;
 		}
 
@@ -400,8 +407,10 @@ namespace GameHost
 			g.GetComponent<SphereCollider>().isTrigger = true; g.GetComponent<SphereCollider>().radius = 0.15f;
 			g.GetComponent<Rigidbody>().useGravity = false;
 			g.GetComponent<Mover>().speed = 6f;
-			var d = g.GetComponent<DestroyByTime>(); d.lifetime = 3f; d.actuallyDestroy = true;
-			g.GetComponent<DestroyByContact>().explosion = Make(prefabs, name + " Hit", typeof(ParticleSystem), typeof(DestroyByTime));
+			g.GetComponent<DestroyByTime>().lifetime = 3f; // a shot is fired again and again: it goes inactive, as after a hit
+			var hit = Make(prefabs, name + " Hit", typeof(ParticleSystem), typeof(DestroyByTime));
+			hit.GetComponent<DestroyByTime>().lifetime = 0.5f;
+			g.GetComponent<DestroyByContact>().explosion = hit;
 			return g;
 		}
 
@@ -454,7 +463,16 @@ namespace GameHost
 			wm.mapButtons = Enumerable.Range(1, 6).Select(i => Add<StructurePanelButtonManager>(wm.transform, "Map " + i.ToString("00"))).ToArray();
 			ui.triviaManager.answerButtons = Enumerable.Range(1, 4).Select(i => { var b = Make(ui.triviaManager.transform, "Answer " + i, typeof(Image), typeof(Button)); Add<Text>(b.transform, "Text"); return b.GetComponent<Button>(); }).ToArray();
 			var sip = ui.structureInfoPanelManager;
-			foreach (var f in Fields(typeof(StructureInfoPanelManager)).Where(f => f.Name.EndsWith("SPBM"))) ((Component)f.GetValue(sip)).name = Nice(f.Name.Replace("SPBM", ""));
+			foreach (var f in Fields(typeof(StructureInfoPanelManager)).Where(f => f.Name.EndsWith("SPBM")))
+			{
+				var spbm = (StructurePanelButtonManager)f.GetValue(sip);
+				spbm.name = Nice(f.Name.Replace("SPBM", ""));
+				spbm.button.name = spbm.name + " Button";
+				spbm.button.GetComponentInChildren<Text>().text = spbm.name;
+			}
+			foreach (var c in Fields(typeof(StructureInfoPanelManager)).Where(f => f.Name.EndsWith("SPBM")).Select(f => (Component)f.GetValue(sip)).Append(sip.buildButton)) c.transform.SetParent(sip.buildPanel.transform, false);
+			UnityEditor.Events.UnityEventTools.AddBoolPersistentListener(sip.buildButton.onClick, sip.gameObject.SetActive, false);
+			foreach (var star in new[] { ui.mapUIManager.networkStarManager, ui.mapUIManager.cleanAirStarManager, ui.mapUIManager.energyStarManager }) star.button.name = star.name;
 			var upgrades = Make(ui.novisShopManager.transform, "Upgrades").transform;
 			for (int pos = 0; pos < 14; pos++)
 			{
@@ -475,6 +493,10 @@ namespace GameHost
 				(i == 0 ? pum.builderBotMaskImage0 : pum.builderBotMaskImage1).transform.SetParent(bot, false);
 				(i == 0 ? pum.builderBotIconImage0 : pum.builderBotIconImage1).transform.SetParent(bot, false);
 			}
+			var msm = ui.moreSparqsManager;
+			foreach (var c in new Component[] { msm.frenemyCodeText, msm.frenemyCodeCircleImage }) c.transform.SetParent(msm.frenemyCodeGroup.transform, false);
+			foreach (var c in new Component[] { msm.rawImage, msm.noCameraIconText, msm.noPhotoDescriptionText }) c.transform.SetParent(msm.googleVisionApiManager.transform, false);
+			msm.rechargeCostText.transform.SetParent(msm.rechargeButton.transform, false);
 		}
 
 		static Transform canvasOf(UIController ui) => ui.transform;
@@ -497,10 +519,13 @@ namespace GameHost
 			On(ui.systemLogsButton, () => ui.systemLogsPanel.gameObject.SetActive(true));
 			On(ui.quickLoginButton, () => ui.loginPanelManager.Init("login"));
 			On(ui.worldMapButton, ui.worldMapManager.Open);
-			On(ui.novisShopButton, () => ui.novisShopManager.gameObject.SetActive(true));
+			var shop = ui.novisShopManager.gameObject.AddComponent<CanvasGroup>();
+			void Shop(bool open) { shop.alpha = open ? 1 : 0; shop.interactable = open; if (open) ui.novisShopManager.SetPurgoUpgradeInfo(); }
+			Shop(false);
+			On(ui.novisShopButton, () => Shop(true));
 			On(ui.toolTipPanel.GetComponent<Button>(), ui.HideToolTip);
 			On(ui.sparqsGroup.GetComponentInChildren<ResourceGroupManager>(true).button, () => ui.moreSparqsManager.gameObject.SetActive(true));
-			On(ui.creditsGroup.GetComponentInChildren<ResourceGroupManager>(true).button, () => ui.novisShopManager.gameObject.SetActive(true));
+			On(ui.creditsGroup.GetComponentInChildren<ResourceGroupManager>(true).button, () => Shop(true));
 			On(ui.simulateUIManager.endSimulationButton, ui.ShowSimulationCompleteDialog);
 			New(ui.buildUI.transform, "Map Button", map.ToggleMap);
 			New(ui.mapUIManager, "Ratings Button", ui.mapUIManager.ShowRatingsTooltip);
@@ -531,16 +556,19 @@ namespace GameHost
 			New(ui.novisShopManager, "Supply Packs Button", () => Panel<SupplyPacksManager>().SetActive(true));
 			var smm = ui.structureMenuManager;
 			On(smm.repairAllButton, () => { gc.UpdateRepairAllCost(); gc.RepairAllStructures(); });
-			foreach (var panel in new Component[] { sip, ui.programSimulationManager, ui.worldMapManager, ui.novisShopManager, ui.settingsPanelManager, ui.moreSparqsManager,
+			New(ui.novisShopManager, "Close Button", () => Shop(false));
+			foreach (var panel in new Component[] { sip, ui.programSimulationManager, ui.worldMapManager, ui.settingsPanelManager, ui.moreSparqsManager,
 				ui.frenemyPanelManager, ui.systemLogsPanel, ui.GetComponentInChildren<SupplyPacksManager>(true) })
 			{
 				var g = panel.gameObject;
 				New(panel, "Close Button", () => g.SetActive(false));
 			}
-			var log = templates["logPanelPrefab"].GetComponent<LogPanel>();
-			if (log.replayButton.onClick.GetPersistentEventCount() > 0) return;
-			UnityEditor.Events.UnityEventTools.AddPersistentListener(log.replayButton.onClick, log.LaunchReplay);
-			UnityEditor.Events.UnityEventTools.AddPersistentListener(log.noReplayText.GetComponent<Button>().onClick, log.ShowModalReplayLocked);
 		}
+	}
+
+	// Names each More SPARQs option and supply pack copy after its id, so that a player can click one ("click unityAds/Option Button").
+	public class CloneName : MonoBehaviour
+	{
+		void Start() { var o = GetComponent<MoreSparqsOptionButtonManager>(); name = o != null ? o.id : GetComponent<SupplyPackPanelManager>().supplyPack.abbreviation; }
 	}
 }

@@ -18,14 +18,18 @@ namespace GameHost
 		}
 		static IEnumerable<Transform> Tree(Transform t) => new[] { t }.Concat(Enumerable.Range(0, t.childCount).SelectMany(i => Tree(t.GetChild(i))));
 
+		// Shown: active, and no CanvasGroup above it faded out (a panel hidden the way the structure menu and the shop hide).
+		public static bool Visible(Transform t) => t.gameObject.activeInHierarchy && t.GetComponentsInParent<CanvasGroup>().All(g => !g.enabled || g.alpha > 0);
+		static IEnumerable<Transform> Tree(Transform t, Func<Transform, bool> skip) => skip(t) ? new Transform[0] : new[] { t }.Concat(Enumerable.Range(0, t.childCount).SelectMany(i => Tree(t.GetChild(i), skip)));
 		static string Texts(Transform t, Func<Transform, bool> skip = null) =>
-			string.Join(" | ", Tree(t).Where(x => x.gameObject.activeInHierarchy && (skip == null || !skip(x)))
-				.Select(x => x.GetComponent<Text>()).Where(x => x != null && x.enabled && x.text.Trim().Length > 0).Select(x => x.text.Replace("\n", " ").Trim()));
+			string.Join(" | ", Tree(t, x => !Visible(x) || (skip != null && skip(x)))
+				.Select(x => x.GetComponent<Text>()).Where(x => x != null && x.enabled && x.text.Trim().Length > 0)
+				.Select(x => (x.text.Any(char.IsLetter) || x.name == "Text" ? "" : x.name + "=") + x.text.Replace("\n", " ").Trim()));
 
 		static string Label(Button b) { var t = b.GetComponentInChildren<Text>(); return t != null && t.text.Length > 0 ? t.text : b.name; }
 
 		public static IEnumerable<string> Buttons() =>
-			All().Select(t => t.GetComponent<Button>()).Where(b => b != null && b.IsActive() && b.IsInteractable())
+			All().Select(t => t.GetComponent<Button>()).Where(b => b != null && b.IsActive() && b.IsInteractable() && Visible(b.transform))
 				.Select(b => PathOf(b.transform) + "  [" + Label(b).Replace("\n", " ") + "]");
 
 		public static string Show()
@@ -47,10 +51,10 @@ namespace GameHost
 				if (lp != null && lp.gameObject.activeInHierarchy) { o.Add("Loading: " + Texts(lp.transform)); special.Add(lp.transform); }
 				if (ui.transform != null)
 					foreach (Transform p in ui.transform)
-						if (p.gameObject.activeInHierarchy && !special.Contains(p))
+						if (Visible(p) && !special.Contains(p))
 						{
 							string s = Texts(p, x => special.Contains(x));
-							o.Add("Panel " + p.name + (s.Length > 0 ? ": " + (s.Length > 400 ? s.Substring(0, 400) + "..." : s) : ""));
+							if (s.Length > 0) o.Add(p.name + ": " + (s.Length > 500 ? s.Substring(0, 500) + "..." : s));
 						}
 			}
 			var cam = Camera.main;
@@ -80,10 +84,10 @@ namespace GameHost
 
 		static void Add(List<string> o, List<Transform> special, string title, Component c)
 		{
-			if (c == null || !c.gameObject.activeInHierarchy) return;
+			if (c == null || !Visible(c.transform)) return;
 			special.Add(c.transform);
-			var bs = c.GetComponentsInChildren<Button>().Where(b => b.IsActive() && b.IsInteractable()).Select(b => "[" + Label(b) + "] " + PathOf(b.transform));
-			o.Add(title + ": " + Texts(c.transform, x => x.GetComponent<Button>() != null || x.parent.GetComponent<Button>() != null) + (bs.Any() ? "\n  buttons: " + string.Join("\n           ", bs) : ""));
+			var bs = c.GetComponentsInChildren<Button>().Where(b => b.transform != c.transform && b.IsActive() && b.IsInteractable() && Visible(b.transform)).Select(b => "[" + Label(b) + "] " + PathOf(b.transform));
+			o.Add(title + ": " + Texts(c.transform, x => x != c.transform && x.parent != c.transform && (x.GetComponent<Button>() != null || x.parent.GetComponent<Button>() != null)) + (bs.Any() ? "\n  buttons: " + string.Join("\n           ", bs) : ""));
 		}
 
 		// The lines of the new screen that were not on the old one.

@@ -303,7 +303,7 @@ public class CloudServicesManager : MonoBehaviour
             simGrid.under_attack = 0;
             if ((gameController.energyCollected / gameController.energyAvailable) > 0.5f || gameController.gridDestroyedPercent >= 60f)
             {
-                simGrid.epoc_time += simGrid.cloak_duration * 24 * 60 * 60;//86400 seconds in a day
+                simGrid.epoc_time += simGrid.cloak_duration * 60 * 60;//3600 seconds in an hour
                 simGrid.cloaked_until = System.DateTime.UtcNow.AddHours(simGrid.cloak_duration);
             }
             simGrid.structures = StructuresToDTO();
@@ -421,7 +421,7 @@ public class CloudServicesManager : MonoBehaviour
 
     public void LoadNextSimGrid()
     {
-        if (string.IsNullOrEmpty(gameController.potentialSimulationGridIds[0]))
+        if (gameController.potentialSimulationGridIds.Count == 0 || string.IsNullOrEmpty(gameController.potentialSimulationGridIds[0]))
         {
             gameController.SetupSimulation();
         }

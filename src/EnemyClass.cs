@@ -293,7 +293,7 @@ public class EnemyClass : MonoBehaviour
         if (type == "hatcher")
         {
             // drops three crawlers
-            GameObject cgo = (GameObject)Instantiate(gameController.enemyPrefabDictionary["crawler"], transform.position, Quaternion.identity);
+            GameObject cgo = (GameObject)Instantiate(gameController.enemyPrefabDictionary["crawler"], new Vector3(transform.position.x, Utils.ENEMY_Y_POSITION, transform.position.z), Quaternion.identity);
             // The three crawlers form a small triangle at ENEMY_Y_POSITION: one at the death spot,
             // and two half a unit to the left and right and half a unit back on z; each one gets
             // crawler stats.

@@ -73,8 +73,7 @@ public class EnemyLoadPanel : MonoBehaviour
 	
 	public void SetEnemySpawnButton(EnemySpawnButton esb)
 	{
-		this.esb = esb;
-		esb = uiController.enemySpawnButtonDictionary[enemyOption.type];
+		this.esb = esb = uiController.enemySpawnButtonDictionary[enemyOption.type];
         if (esb != null)
         {
             esb.SetAmountLoadedText(enemyOption.amountLoaded);

@@ -66,7 +66,7 @@ public class EveryplayManager : MonoBehaviour
     }
 
     // Remove callbacks
-    private void Destroy()
+    private void OnDestroy()
     {
         Everyplay.UploadDidStart -= UploadDidStart;
         Everyplay.UploadDidProgress -= UploadDidProgress;

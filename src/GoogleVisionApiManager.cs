@@ -331,7 +331,7 @@ public class GoogleVisionApiManager : MonoBehaviour
 		{
 			captionText.text += " API Key is null";
 			errorAction("API Key is null");
-			yield return null;
+			yield break;
 		}
 
 		// The markers trace progress on screen: here1 before encoding, here2 once the request

@@ -133,8 +133,8 @@ public class LambdaServices : MonoBehaviour {
 			}
 			else
 			{
-				Debug.LogError(response.Exception.ToString());
-				Debug.LogError(response.Response.ToString());
+				Debug.LogError(response.Exception);
+				Debug.LogError(response.Response);
 				cloudServices.uiController.loginPanelManager.errorText.text = "Error registering account. Our servers may be down or the email address may already be registered.";
 			}
 		});
@@ -322,6 +322,7 @@ public class LambdaServices : MonoBehaviour {
 	public void GetPotentialSimulationGrids(string map, bool andLoadNext, int tryCount, UnityAction successAction, UnityAction errorAction) {
 		if (cloudServices.GetCurrentMap() == "01" && cloudServices.gridDataSet.Get("level01") != "complete") {
 			cloudServices.gameController.potentialSimulationGridIds.AddRange((new List<string>(){"tutorial1","tutorial1","tutorial1","tutorial1"}));
+			if (andLoadNext) { cloudServices.LoadNextSimGrid(); }
 			if (successAction != null) { successAction(); }
 			return;
 		}
@@ -461,6 +462,7 @@ public class LambdaServices : MonoBehaviour {
 							cloudServices.uiController.modalPanelGenerator.GenericNoChoice("Uh oh...our grid is under attack! Lay low for now, and try logging back in later on.");
 						} else if (responseData["errorMessage"]+"" == "noGridFound") {
 							if (!isSimulationGrid) {
+								cloudServices.isSyncingGrid = false;
 								cloudServices.HandleNoGridFound();
 							}
 						} else {

@@ -117,6 +117,8 @@ public class LoginPanelManager : MonoBehaviour {
         titleText.text = "Create Account";
         passwordLabelText.text = "Password";
 
+        newPasswordInput.gameObject.SetActive(false);
+        emailInput.gameObject.SetActive(true);
         loginSubmitButton.gameObject.SetActive(false);
         resetPasswordButton.gameObject.SetActive(false);
         changePasswordButton.gameObject.SetActive(false);

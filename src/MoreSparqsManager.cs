@@ -78,7 +78,7 @@ public class MoreSparqsManager : MonoBehaviour
 
         optionTitleText.text = msOptionDictionary[optionName].title;
         optionInfoText.text = msOptionDictionary[optionName].description;
-        optionActionButton.GetComponentInChildren<Text>().text = msOptionDictionary[optionName].buttonLabel;
+        optionActionButton.GetComponentInChildren<Text>(true).text = msOptionDictionary[optionName].buttonLabel;
         optionSparqAmount.text = msOptionDictionary[optionName].sparqAmount.ToString("N0");
 
         optionActionButton.onClick.RemoveAllListeners();
@@ -198,10 +198,10 @@ public class MoreSparqsManager : MonoBehaviour
 
                     optionActionButton.onClick.AddListener(() =>
                     {
-                        optionActionButton.interactable = false;
                         AudioManager.instance.PlayButtonClickGame();
                         if (gameController.cloudServices.gridDataSet.HasLoginInfoStored())
                         {
+                            optionActionButton.interactable = false;
                             LoadingPanelManager.instance.Show("Setting Image...");
                             googleVisionApiManager.OpenCamera(TakeFrenemyCodePhotoFinished);
                         }
@@ -405,6 +405,7 @@ public class MoreSparqsManager : MonoBehaviour
     public void TakeSolarWindPhotoFinished(ePickImageFinishReason _reason, Texture2D _image)
     {
         optionActionButton.interactable = true;
+        LoadingPanelManager.instance.Hide();
         googleVisionApiManager.captionText.text = "Pick Image Finished" + _reason.ToString();
         if (_reason == ePickImageFinishReason.SELECTED)
         {
@@ -449,6 +450,7 @@ public class MoreSparqsManager : MonoBehaviour
     public void TakeFrenemyCodePhotoFinished(ePickImageFinishReason _reason, Texture2D _image)
     {
         optionActionButton.interactable = true;
+        LoadingPanelManager.instance.Hide();
         googleVisionApiManager.captionText.text = "Pick Image Finished" + _reason.ToString();
         if (_reason == ePickImageFinishReason.SELECTED)
         {

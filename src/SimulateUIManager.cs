@@ -64,10 +64,10 @@ public class SimulateUIManager : MonoBehaviour
     public void OnChangeGridButtonClick()
     {
         AudioManager.instance.PlayButtonClickGame();
-        nextGridButton.gameObject.SetActive(false);
 
         if (uiController.gameController.energy >= Utils.CHANGE_GRID_ENERGY_COST)
         {
+            nextGridButton.gameObject.SetActive(false);
             uiController.gameController.AdjustEnergy(-Utils.CHANGE_GRID_ENERGY_COST);
             uiController.gameController.SetupSimulation();
         }
@@ -79,6 +79,7 @@ public class SimulateUIManager : MonoBehaviour
             {
                 if (uiController.gameController.PurchaseWithSparqs(sparqCost))
                 {
+                    nextGridButton.gameObject.SetActive(false);
                     uiController.gameController.AdjustEnergy(-uiController.gameController.energy);
                     uiController.gameController.SetupSimulation();
                 }

@@ -6,6 +6,6 @@ public class SkipToMainScene : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        SceneManager.LoadScene("Main");
+        SceneManager.LoadScene("main");
     }
 }

@@ -55,7 +55,7 @@ public class SparqInstance : MonoBehaviour
     {
 
         GameObject fountainInstance;
-        fountainInstance = Instantiate(collectionFountainPrefab, new Vector2(this.transform.position.x, this.transform.position.y), collectionFountainPrefab.transform.rotation) as GameObject;
+        fountainInstance = Instantiate(collectionFountainPrefab, this.transform.position, collectionFountainPrefab.transform.rotation) as GameObject;
          
         Destroy(fountainInstance, 2.0f);
     }

@@ -619,7 +619,7 @@ public class StructureUpgradeManager {
 			0,		// caps
 			0,		// slow
 			false,	// nearWater
-			"wind",
+			"wind,solar",
 			0,
 			"",
 			"Adds solar panels to blades, producing even more power."));
@@ -638,7 +638,7 @@ public class StructureUpgradeManager {
 			0,		// caps
 			0,		// slow
 			false,	// nearWater
-			"wind,solar",
+			"wind",
 			0,
 			"",
 			"Modifies blades to increases attack power."));

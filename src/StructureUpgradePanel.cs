@@ -56,7 +56,7 @@ public class StructureUpgradePanel : MonoBehaviour
 	public void SetCurrentLevelAndUnlocked(string thisLevel, string structureLevel) {
 		isCurrentLevel = thisLevel == structureLevel;
 
-		if (isCurrentLevel || string.Compare(thisLevel, structureLevel) < 0) { // existing levels
+		if (isCurrentLevel || string.Compare(thisLevel.Substring (0, 1), structureLevel.Substring (0, 1)) < 0) { // existing levels
 			showUpgradeButton = false;
 			purchased = true;
 			SetUnlocked (true);

@@ -115,11 +115,11 @@ public class SupplyPacksManager : MonoBehaviour
 
 	public void InitSupplyPacks() {
 		if (supPackPanelDict.Count == 0) {
+			noviText.text = "Let me see what kind of packs I can put together for you...one second..";
 			UnityAction<string> successCallback = (jsonString) => { OnGetSupplyPackSuccess(jsonString); };
 			UnityAction<string> errorCallback = (error) => { noviText.text = "Sorry, I can't sell packs right now. Try again later!"; };
 			gameController.cloudServices.lambdaServices.GetSupplyPacks(successCallback, errorCallback);
 		}
-		noviText.text = "Let me see what kind of packs I can put together for you...one second..";
 	}
 
 	public void OnGetSupplyPackSuccess(string jsonString) {
@@ -144,7 +144,6 @@ public class SupplyPacksManager : MonoBehaviour
 		supPackPanelDict.Add (sppm.supplyPack.abbreviation, sppm);
 		sppm.selectButton.onClick.AddListener (() => { noviText.text = sppm.supplyPack.description; SelectPack(sppm.supplyPack.abbreviation); });
 		sppm.purchaseButton.onClick.AddListener (() => { PurchaseSupplyPack(sppm.supplyPack); });
-		go.SetActive (false);
 	}
 
 	public SupplyPack GetSupplyPack(string abbreviation) {

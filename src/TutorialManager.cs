@@ -657,7 +657,7 @@ public class TutorialManager{
 		};
 		ttolist.Add(new ToolTipObject("Select the level 2 upgrade!", new Vector3(-120f, 45f, 100f), new Vector2(150f, 85f), uiController.structureInfoPanelManager.sup2.mainPanelButton, callbackAction3));
 		UnityAction callbackAction4=()=>{
-			uiController.gameController.cloudServices.UpdateDialogInfo("Upgrade","02");
+			uiController.gameController.cloudServices.UpdateDialogInfo("UpgradeTurret","02");
 			currentStep="02";
 		};
 		ttolist.Add(new ToolTipObject("Upgrade your Solar Turret!", new Vector3(215f, -115f, 100f), new Vector2(195f, 65f), null, ref uiController.gameController.buildStartedEvent, callbackAction4));
@@ -671,8 +671,9 @@ public class TutorialManager{
 		IList<DialogObject> dlist=new List<DialogObject>();
 		dlist.Add(new DialogObject("chuster","happy", "Great! A few more of those and we should be well prepared for an enemy attack.", null));
 		UnityAction callbackAction1=()=>{
-			uiController.gameController.cloudServices.UpdateDialogInfo("Upgrade","complete");
+			uiController.gameController.cloudServices.UpdateDialogInfo("UpgradeTurret","complete");
 			currentStep="complete";
+			NextToolTip();
 		};
 		dlist.Add(new DialogObject("chuster","smile", "Keep up the good work!", callbackAction1));
 
@@ -848,6 +849,7 @@ public class TutorialManager{
 		dlist.Add(new DialogObject("chuster","happy", "Excellent! Another troop has begun loading into memory!", callbackAction2));
 		UnityAction callbackAction=()=>{
 			NextToolTip();
+			uiController.programSimulationManager.startSimulationButton.gameObject.SetActive(true);
 			uiController.AddTutorialPulseFlash(uiController.programSimulationManager.startSimulationButton.gameObject, 7);
 		};
 		dlist.Add(new DialogObject("chuster","smile", "Feel free to queue up a few more, then let's run the simulation!", callbackAction));
@@ -1203,6 +1205,7 @@ public class TutorialManager{
 			}
 			uiController.gameController.cloudServices.UpdateDialogInfo("level01","complete"); //prep for step complete
 			currentStep="complete";
+			NextToolTip();
 			HandleTouch.instance.ZoomToPosition(new Vector3(0.25f,0,0), 5.8f);
 			uiController.AddTutorialPulseFlash(uiController.mapUIManager.networkStarManager.gameObject, 7);
 			uiController.gameController.AdjustEnergy(7500); //Give them a little boost for the next step.
@@ -1306,6 +1309,7 @@ public class TutorialManager{
 			uiController.gameController.cloudServices.UpdateDialogInfo("level02","complete");
 			uiController.gameController.AdjustSparqs(1000);
 			currentStep="complete";
+			NextToolTip();
 		};
 		dlist.Add(new DialogObject("chuster","happy", giveSparqsDialog, callbackAction1));
 

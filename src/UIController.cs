@@ -196,6 +196,7 @@ public class UIController : MonoBehaviour {
 			EnemySpawnButton esb;
 			if(!enemySpawnButtonDictionary.TryGetValue(eo.type, out esb)){
 				GameObject go = (GameObject)Instantiate(enemySpawnButtonPrefab);
+				go.name = "Spawn " + eo.type;
 				go.transform.SetParent(enemySpawnPanel, false);
 				esb = go.GetComponent<EnemySpawnButton>();
 				esb.InitEnemySpawnPanel(eo.type, eo.level);
@@ -210,6 +211,7 @@ public class UIController : MonoBehaviour {
 			}
 		}
 		RefreshEnemySpawnButtonsStatus(null);
+		programSimulationManager.RefreshZbText();
 	}
 
 	public void RefreshEnemySpawnButtonsStatus(string enemyType){
@@ -267,6 +269,7 @@ public class UIController : MonoBehaviour {
 		endSimulationManager.ShowEndSimulation(sr);
 		if(gameController.simulationUnderway){
 			gameController.simulationUnderway = false;
+			EveryplayManager.instance.StopRecoding();
 			gameController.AdjustEnergy(sr.energy_collected);
 			gameController.AdjustCredits(sr.credits_earned);
 			cloud.OnSimulationComplete(sr);

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		internal class Inv { public MonoBehaviour target; public string method; public float due, repeat; }
+		internal class Inv { public MonoBehaviour target; public string method; public float due; }
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Inv> invokes = new List<Inv>();
@@ -20,7 +20,7 @@ namespace UnityEngine
 		static readonly ConcurrentDictionary<(Type, string), MethodInfo> methods = new ConcurrentDictionary<(Type, string), MethodInfo>();
 		static string sceneToLoad;
 
-		/// <summary>Game time of one frame (before Time.timeScale).</summary>
+		/// <summary>Game time of one frame (before Time.timeScale). Run(seconds) counts unscaled time.</summary>
 		public static float FrameTime = 1f / 30f;
 		/// <summary>Called with the scene name after SceneManager.LoadScene has cleared the old scene.</summary>
 		public static Action<string> SceneLoader;
@@ -32,14 +32,38 @@ namespace UnityEngine
 
 		public static void Post(Action a) => posted.Enqueue(a);
 
+		static int building;
+		internal static List<Behaviour> deferred = new List<Behaviour>();
+		internal static bool Deferring => building > 0;
+		/// <summary>Runs build (which creates a scene's objects) as Unity loads a scene: Awake and OnEnable of every active
+		/// component run only after build returns, in creation order, so Awake can find any object of the scene.</summary>
+		public static void BuildScene(Action build)
+		{
+			building++;
+			try { build(); }
+			finally
+			{
+				if (--building == 0)
+					while (deferred.Count > 0)
+					{
+						var list = deferred.ToList(); deferred.Clear();
+						foreach (var b in list) if (!b.destroyed && b.gameObject.activeInHierarchy) b.Wake();
+					}
+			}
+		}
+
 		public static void Run(float seconds)
 		{
-			float end = Time.time + seconds - FrameTime * 0.01f;
-			while (Time.time < end) Frame();
+			float end = Time.realtimeSinceStartup + seconds - FrameTime * 0.01f;
+			while (Time.realtimeSinceStartup < end) Frame();
 		}
+
+		/// <summary>When true (env GAME_REALTIME=1) each frame also waits FrameTime of wall-clock time, for game code that times with DateTime.UtcNow.</summary>
+		public static bool RealTime = Environment.GetEnvironmentVariable("GAME_REALTIME") == "1";
 
 		public static void Frame()
 		{
+			if (RealTime) System.Threading.Thread.Sleep((int)(FrameTime * 1000));
 			Time.frameCount++;
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.unscaledDeltaTime = FrameTime;
@@ -50,18 +74,18 @@ namespace UnityEngine
 			for (int n = posted.Count; n > 0 && posted.TryDequeue(out var a); n--) Safe(a);
 			var live = Behaviours().ToList();
 			foreach (var b in live) if (!b.started && b.isActiveAndEnabled) { b.started = true; Message(b, "Start"); }
+			Physics.Step(); // as in Unity: after Start, before Update (OnTrigger* see Start's work)
 			foreach (var b in live) if (b.started && b.isActiveAndEnabled && b is MonoBehaviour) Message(b, "Update");
 			foreach (var c in coroutines.ToArray()) c.Tick();
 			coroutines.RemoveAll(c => c.done);
 			foreach (var i in invokes.Where(i => i.due <= Time.time + 1e-5f).ToList())
 			{
 				if (!i.target) { invokes.Remove(i); continue; }
-				if (i.repeat >= 0) i.due += Math.Max(i.repeat, FrameTime); else invokes.Remove(i);
+				invokes.Remove(i);
 				var m = FindMethod(i.target.GetType(), i.method);
 				if (m == null) Debug.LogError("Trying to Invoke method: " + i.target.GetType().Name + "." + i.method + " couldn't be called.");
 				else Safe(() => m.Invoke(i.target, null));
 			}
-			Physics.Step();
 			foreach (var b in Behaviours().ToList()) if (b.started && b.isActiveAndEnabled && b is MonoBehaviour) Message(b, "LateUpdate");
 			foreach (var c in coroutines.ToArray()) c.Tick(true);
 			foreach (var d in destroys.Where(d => d.due <= Time.time + 1e-5f).ToList()) { destroys.Remove(d); DestroyNow(d.obj); }
@@ -71,7 +95,7 @@ namespace UnityEngine
 				var s = sceneToLoad; sceneToLoad = null;
 				foreach (var g in objects.Where(g => g.transform.parent == null && !g.keepOnLoad).ToList()) DestroyNow(g);
 				SceneManagement.SceneManager.active = s;
-				SceneLoader?.Invoke(s);
+				if (SceneLoader != null) BuildScene(() => SceneLoader(s));
 			}
 		}
 
@@ -84,10 +108,10 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (var g in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(g, false);
-			objects.Clear(); invokes.Clear(); coroutines.Clear(); destroys.Clear(); Errors.Clear();
+			objects.Clear(); deferred.Clear(); building = 0; invokes.Clear(); coroutines.Clear(); destroys.Clear(); Errors.Clear();
 			while (posted.TryDequeue(out _)) { }
 			sceneToLoad = null;
-			Time.Reset(); Input.EndFrame(); Input.BeginFrame(); Input.EndFrame(); Physics.Reset(); Camera.Reset();
+			Time.Reset(); Input.EndFrame(); Input.BeginFrame(); Input.EndFrame(); Physics.Reset();
 			Application.Reset(); SceneManagement.SceneManager.active = "main";
 		}
 
@@ -112,21 +136,22 @@ namespace UnityEngine
 			return null;
 		});
 
+		static readonly ConcurrentDictionary<MethodInfo, Type[]> paramTypes = new ConcurrentDictionary<MethodInfo, Type[]>();
 		internal static void Message(Behaviour b, string name, object arg = null)
 		{
-			if (b is not MonoBehaviour) return;
+			if (b is not MonoBehaviour mb) return;
 			var m = FindMethod(b.GetType(), name);
 			if (m == null) return;
-			var ps = m.GetParameters();
-			if (ps.Length > 1 || (ps.Length == 1 && arg != null && !ps[0].ParameterType.IsInstanceOfType(arg))) return;
-			object[] args = ps.Length == 0 ? null : new[] { arg };
+			var ps = paramTypes.GetOrAdd(m, x => x.GetParameters().Select(p => p.ParameterType).ToArray());
+			if (ps.Length > 1 || (ps.Length == 1 && arg != null && !ps[0].IsInstanceOfType(arg))) return;
 			object r = null;
-			Safe(() => r = m.Invoke(b, args));
-			if (r is IEnumerator e && b is MonoBehaviour mb && name != "OnDestroy" && name != "OnDisable") mb.StartCoroutine(e);
+			try { r = m.Invoke(b, ps.Length == 0 ? null : new[] { arg }); }
+			catch (Exception e) { Debug.LogException(e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e); }
+			if (r is IEnumerator e2 && name != "OnDestroy" && name != "OnDisable") mb.StartCoroutine(e2);
 		}
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat) =>
-			invokes.Add(new Inv { target = target, method = method, due = Time.time + Math.Max(time, 0), repeat = repeat });
+		internal static void AddInvoke(MonoBehaviour target, string method, float time) =>
+			invokes.Add(new Inv { target = target, method = method, due = Time.time + Math.Max(time, 0) });
 
 		internal static void QueueDestroy(Object obj, float t) { if (!destroys.Any(d => ReferenceEquals(d.obj, obj))) destroys.Add((obj, Time.time + t)); }
 
@@ -170,7 +195,6 @@ namespace UnityEngine
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -178,9 +202,6 @@ namespace UnityEngine
 		public bool MoveNext() => keepWaiting;
 		public virtual void Reset() { }
 	}
-	public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => !p(); }
-	public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> p; public WaitWhile(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => p(); }
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction { readonly float end; public WaitForSecondsRealtime(float time) { end = Time.realtimeSinceStartup + time; } public override bool keepWaiting => Time.realtimeSinceStartup < end; }
 
 	public sealed class Coroutine : YieldInstruction
 	{

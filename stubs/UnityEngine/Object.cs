@@ -25,7 +25,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) { if (obj) Engine.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { if (target is Component c) target = c.gameObject; if (target is GameObject g) g.transform.root.gameObject.keepOnLoad = true; }
 
 		public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null);
@@ -90,6 +89,8 @@ namespace UnityEngine
 				rt.go = this; rt.CopyFrom(old); components[0] = rt; old.destroyed = true;
 				return rt;
 			}
+			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (var t in new[] { r.m_Type0, r.m_Type1 }) if (t != null && GetComponent(t) == null) AddComponent(t);
 			var c = Cloner.Create(type);
 			Cloner.InitSerialized(c);
 			AddRaw(c);
@@ -116,10 +117,6 @@ namespace UnityEngine
 			var l = new List<T>();
 			for (var t = transform; t != null; t = t.parent) if (includeInactive || t.gameObject.activeInHierarchy) l.AddRange(t.gameObject.components.OfType<T>());
 			return l.ToArray();
-		}
-		public void SendMessage(string methodName, object value = null)
-		{
-			foreach (var c in components.ToArray()) if (c is MonoBehaviour m) Engine.Message(m, methodName, value);
 		}
 
 		public static GameObject Find(string name)
@@ -158,7 +155,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public Component GetComponentInParent(Type type) => go.GetComponentInParent(type);
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
-		public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
 	}
 
 	public class Behaviour : Component
@@ -180,24 +176,21 @@ namespace UnityEngine
 
 		internal void Wake()
 		{
-			if (!awoken) { awoken = true; OnAwake(); Engine.Message(this, "Awake"); }
-			if (enabledRaw && !onEnabled && !destroyed && go.activeInHierarchy) { onEnabled = true; OnEnabled(); Engine.Message(this, "OnEnable"); }
+			if (Engine.Deferring && go != null) { if (!Engine.deferred.Contains(this)) Engine.deferred.Add(this); return; }
+			if (!awoken) { awoken = true; Engine.Message(this, "Awake"); }
+			if (enabledRaw && !onEnabled && !destroyed && go.activeInHierarchy) { onEnabled = true; Engine.Message(this, "OnEnable"); }
 		}
 		internal void Sleep()
 		{
 			if (!onEnabled) return;
-			onEnabled = false; OnDisabled(); Engine.Message(this, "OnDisable");
+			onEnabled = false; Engine.Message(this, "OnDisable");
 		}
-		internal virtual void OnAwake() { }
-		internal virtual void OnEnabled() { }
-		internal virtual void OnDisabled() { }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-		public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
-		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
+		public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
 		public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.target == this);
 		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName);
 		public bool IsInvoking() => Engine.invokes.Any(i => i.target == this);
@@ -212,10 +205,8 @@ namespace UnityEngine
 			c.Step();
 			return c;
 		}
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName).Invoke(this, null));
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 		public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines) if (c.Root == routine) c.done = true; }
 		public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; }
-		public static void print(object message) => Debug.Log(message);
 	}
 }

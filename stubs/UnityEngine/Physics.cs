@@ -55,16 +55,10 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshCollider : BoxCollider { }
-
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
 		public bool isKinematic, useGravity = true;
-		public float mass = 1, drag, angularDrag = 0.05f;
-		public Vector3 position { get => transform.position; set => transform.position = value; }
-		public void MovePosition(Vector3 p) => transform.position = p;
-		public void AddForce(Vector3 f) => velocity += f / mass;
 	}
 
 	public struct RaycastHit
@@ -78,9 +72,9 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		/// <summary>Unity sends trigger events only when one side has a Rigidbody. Default false: any trigger overlap counts (the scene's structures carry none). Set true for Unity's rule.</summary>
+		/// <summary>Unity sends trigger events only when one side has a Rigidbody. Default false: any trigger overlap between two
+		/// bodies counts (the scene's structures carry none); a body is the Rigidbody's object, else the collider's root object. Set true for Unity's rule.</summary>
 		public static bool requireRigidbody;
-		/// <summary>Rigidbodies move by velocity each frame (no gravity or collisions: the game is a top-down plane).</summary>
 		static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
 		internal static void Reset() => contacts.Clear();
@@ -98,13 +92,6 @@ namespace UnityEngine
 				if (Hit(ray.origin, d, b, r, out var t) && t <= maxDistance) hits.Add(new RaycastHit { collider = c, distance = t, point = ray.origin + d * t });
 			}
 			return hits.ToArray();
-		}
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -1) => RaycastAll(new Ray(origin, direction), maxDistance);
-		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity)
-		{
-			var h = RaycastAll(ray, maxDistance).OrderBy(x => x.distance).ToArray();
-			hit = h.FirstOrDefault();
-			return h.Length > 0;
 		}
 
 		static bool Hit(Vector3 o, Vector3 d, Bounds b, float r, out float t)
@@ -134,17 +121,20 @@ namespace UnityEngine
 			return t0 <= t1;
 		}
 
-		static bool Overlap(Collider x, Collider y)
+		struct Item { public Collider c; public Bounds b; public float r; public Rigidbody rb; public GameObject body; }
+
+		static bool Overlap(in Item x, in Item y)
 		{
-			x.Shape(out var a, out var ra); y.Shape(out var b, out var rb);
+			Bounds a = x.b, b = y.b; float ra = x.r, rb = y.r;
 			if (!(a.min.y < b.max.y && b.min.y < a.max.y)) return false;
-			if (ra <= 0 && rb <= 0) return a.min.x < b.max.x && b.min.x < a.max.x && a.min.z < b.max.z && b.min.z < a.max.z;
+			if (ra <= 0 && rb <= 0) return a.min.z < b.max.z && b.min.z < a.max.z;
 			if (ra > 0 && rb > 0) { float dx = a.center.x - b.center.x, dz = a.center.z - b.center.z; return dx * dx + dz * dz < (ra + rb) * (ra + rb); }
 			if (ra <= 0) { (a, b) = (b, a); ra = rb; }
 			float cx = Math.Clamp(a.center.x, b.min.x, b.max.x) - a.center.x, cz = Math.Clamp(a.center.z, b.min.z, b.max.z) - a.center.z;
 			return cx * cx + cz * cz < ra * ra;
 		}
 
+		// Rigidbodies move by their velocity (no gravity or collisions: the game is a top-down plane), then trigger contacts are updated.
 		internal static void Step()
 		{
 			foreach (var rb in Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody>().ToList())
@@ -153,22 +143,19 @@ namespace UnityEngine
 				if (rb.velocity != Vector3.zero) rb.transform.position += rb.velocity * Time.deltaTime;
 				if (rb.angularVelocity != Vector3.zero) rb.transform.rotation = Quaternion.Euler(rb.angularVelocity * Mathf.Rad2Deg * Time.deltaTime) * rb.transform.rotation;
 			}
-			var all = All();
-			var boxes = all.Select(c => { c.Shape(out var b, out _); return (c, b); }).OrderBy(p => p.b.min.x).ToList();
+			var items = All().Select(c => { c.Shape(out var b, out var r); var rb = c.attachedRigidbody; return new Item { c = c, b = b, r = r, rb = rb, body = rb != null ? rb.gameObject : c.transform.root.gameObject }; }).OrderBy(p => p.b.min.x).ToArray();
 			var now = new HashSet<(Collider, Collider)>();
-			for (int i = 0; i < boxes.Count; i++)
-				for (int j = i + 1; j < boxes.Count && boxes[j].b.min.x < boxes[i].b.max.x; j++)
+			for (int i = 0; i < items.Length; i++)
+				for (int j = i + 1; j < items.Length && items[j].b.min.x < items[i].b.max.x; j++)
 				{
-					Collider a = boxes[i].c, b = boxes[j].c;
-					if (!a.isTrigger && !b.isTrigger) continue;
-					var ra = a.attachedRigidbody; var rb = b.attachedRigidbody;
-					if (ra != null && ra == rb) continue;
-					if (requireRigidbody && ra == null && rb == null) continue;
-					if (!Overlap(a, b)) continue;
-					var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
-					now.Add(key);
+					ref var x = ref items[i]; ref var y = ref items[j];
+					if (!x.c.isTrigger && !y.c.isTrigger) continue;
+					if (ReferenceEquals(x.body, y.body)) continue; // colliders of one body (its Rigidbody, else its root object) never meet
+					if (requireRigidbody && x.rb == null && y.rb == null) continue;
+					if (!Overlap(x, y)) continue;
+					Collider a = x.c, b = y.c;
+					now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
 				}
-			// As in Unity, a collider that is disabled, deactivated or destroyed leaves its contacts without OnTriggerExit.
 			foreach (var k in contacts.Where(k => !now.Contains(k)).ToList())
 			{
 				contacts.Remove(k);

@@ -9,8 +9,7 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public bool orthographic = true;
-		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
-		public Color backgroundColor = Color.black;
+		public float orthographicSize = 5;
 		public static Camera main => Engine.objects.Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
 		public int pixelWidth => Screen.width;
 		public int pixelHeight => Screen.height;
@@ -26,10 +25,7 @@ namespace UnityEngine
 			var c = transform.position;
 			return new Vector3((w.x - c.x) / Unit + pixelWidth / 2f, (w.z - c.z) / Unit + pixelHeight / 2f, c.y - w.y);
 		}
-		public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z);
-		public Vector3 WorldToViewportPoint(Vector3 w) => ScreenToViewportPoint(WorldToScreenPoint(w));
 		public Ray ScreenPointToRay(Vector3 p) { var w = ScreenToWorldPoint(new Vector3(p.x, p.y, 0)); return new Ray(w, Vector3.down); }
-		internal static void Reset() { }
 	}
 
 	public class Renderer : Component
@@ -56,16 +52,6 @@ namespace UnityEngine
 		public bool isVisible => enabled && gameObject.activeInHierarchy;
 	}
 	public class MeshRenderer : Renderer { }
-	public class TrailRenderer : Renderer { public float time = 5; public void Clear() { } }
-	public class LineRenderer : Renderer
-	{
-		public int positionCount;
-		public float startWidth, endWidth;
-		public Color startColor, endColor;
-		readonly Dictionary<int, Vector3> points = new Dictionary<int, Vector3>();
-		public void SetPosition(int i, Vector3 p) => points[i] = p;
-		public Vector3 GetPosition(int i) => points.TryGetValue(i, out var p) ? p : Vector3.zero;
-	}
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
@@ -89,8 +75,6 @@ namespace UnityEngine
 		public Vector2 GetTextureOffset(string prop) => prop == "_MainTex" ? mainTextureOffset : props.TryGetValue(prop + "_ST", out var v) ? (Vector2)v : Vector2.zero;
 		public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; props[prop] = c; }
 		public Color GetColor(string prop) => prop == "_Color" ? color : props.TryGetValue(prop, out var v) ? (Color)v : Color.clear;
-		public void SetFloat(string prop, float f) => props[prop] = f;
-		public float GetFloat(string prop) => props.TryGetValue(prop, out var v) ? (float)v : 0;
 	}
 
 	public class Texture : Object
@@ -99,14 +83,11 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
 	/// <summary>Keeps the bytes it was loaded from; LoadImage reads the PNG/JPEG size header; EncodeToJPG/PNG return the loaded bytes.</summary>
 	public class Texture2D : Texture
 	{
 		byte[] data;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 		public bool LoadImage(byte[] bytes)
 		{
 			if (bytes == null || bytes.Length == 0) return false;
@@ -126,7 +107,6 @@ namespace UnityEngine
 		public byte[] EncodeToJPG(int quality = 75) => data == null ? new byte[0] : (byte[])data.Clone();
 		public byte[] EncodeToPNG() => EncodeToJPG();
 		public void Apply() { }
-		public void Resize(int w, int h) { width = w; height = h; }
 	}
 
 	public class Sprite : Object
@@ -152,15 +132,11 @@ namespace UnityEngine
 		internal bool emissionEnabled = true;
 		internal float duration = 5;
 		public bool isPlaying => playing;
-		public bool isStopped => !playing;
-		public int particleCount => 0;
 		public void Play() => Play(true);
 		public void Play(bool withChildren) { playing = true; if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) p.playing = true; }
 		public void Stop() => Stop(true);
 		public void Stop(bool withChildren) { playing = false; if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) p.playing = false; }
 		public void Pause() => playing = false;
-		public void Clear() { }
-		public void Emit(int count) { }
 
 		public struct MainModule
 		{
@@ -232,12 +208,5 @@ namespace UnityEngine
 		public float speed = 1;
 		public void SetInteger(string name, int value) => parameters[name] = value;
 		public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
-		public void SetBool(string name, bool value) => parameters[name] = value;
-		public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
-		public void SetFloat(string name, float value) => parameters[name] = value;
-		public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
-		public void SetTrigger(string name) => parameters[name] = true;
-		public void ResetTrigger(string name) => parameters.Remove(name);
-		public void Play(string state) { }
 	}
 }

@@ -38,10 +38,8 @@ namespace UnityEngine
 		public static string version = "1.0.0";
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static bool isEditor => false;
-		public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
 		public static bool runInBackground;
-		public static int targetFrameRate = -1;
-		public static string persistentDataPath => Engine.DataPath;
+		public static string persistentDataPath => System.IO.Directory.CreateDirectory(Engine.DataPath).FullName; // exists on a device, as in Unity
 		public static string dataPath => Engine.DataPath;
 		public static bool isPlaying => true;
 		/// <summary>Every URL passed to OpenURL, in order.</summary>
@@ -67,7 +65,6 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 1080, height = 1920;
-		public static float dpi = 420;
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -91,7 +88,6 @@ namespace UnityEngine
 	{
 		static Touch[] next = new Touch[0], cur = new Touch[0];
 		static readonly HashSet<KeyCode> nextKeys = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>();
-		public static bool multiTouchEnabled = true;
 		/// <summary>Host: touches that the next frame reports (cleared after it).</summary>
 		public static void SetTouches(params Touch[] touches) => next = touches ?? new Touch[0];
 		/// <summary>Host: a key pressed and released during the next frame (GetKeyDown, GetKey and GetKeyUp all true in it).</summary>
@@ -104,10 +100,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => keys.Contains(key);
 		public static bool GetKey(KeyCode key) => keys.Contains(key);
-		public static bool GetMouseButtonDown(int b) => false;
-		public static bool GetMouseButton(int b) => false;
-		public static bool GetMouseButtonUp(int b) => false;
-		public static Vector3 mousePosition => cur.Length > 0 ? (Vector3)cur[0].position : Vector3.zero;
 	}
 
 	public static class Resources
@@ -129,6 +121,7 @@ namespace UnityEngine
 			Object o;
 			if (type == typeof(Sprite) || type == typeof(Object)) o = Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
 			else if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)) return null;
+			else if (type == typeof(Texture2D)) o = new Texture2D(100, 100);
 			else o = (Object)Activator.CreateInstance(type, true);
 			o.name = name;
 			return o;
@@ -144,7 +137,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } public RequireComponent(Type t, Type t2) { } }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public Type m_Type0, m_Type1; public RequireComponent(Type t) { m_Type0 = t; } public RequireComponent(Type t, Type t2) { m_Type0 = t; m_Type1 = t2; } }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 	public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
 	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
@@ -160,7 +153,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool isLoaded => true;
 	}
 
 	public static class SceneManager
@@ -168,7 +160,6 @@ namespace UnityEngine.SceneManagement
 		internal static string active = "main";
 		/// <summary>Clears all objects not marked DontDestroyOnLoad at the end of the frame, then calls Engine.SceneLoader(name).</summary>
 		public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
-		public static void LoadScene(int sceneBuildIndex) => Engine.LoadScene(sceneBuildIndex.ToString());
 		public static Scene GetActiveScene() => new Scene { name = active };
 	}
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public string url { get; }
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; } = new byte[0];
-		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 		public bool isDone => done;
 		public float progress => done ? 1 : 0;
 		public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
@@ -39,7 +38,6 @@ namespace UnityEngine
 				{
 					using var res = await client.SendAsync(req);
 					bytes = await res.Content.ReadAsByteArrayAsync();
-					foreach (var h in res.Headers.Concat(res.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
 					if (!res.IsSuccessStatusCode) error = (int)res.StatusCode + " " + res.ReasonPhrase;
 				}
 				catch (Exception e) { error = e.InnerException?.Message ?? e.Message; }

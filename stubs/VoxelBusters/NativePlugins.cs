@@ -19,6 +19,8 @@ namespace VoxelBusters.NativePlugins
 		// Image file the device camera "takes"; unset or missing file = no camera.
 		static string cameraImage;
 		public static string CameraImage { get => cameraImage ?? Environment.GetEnvironmentVariable("GAME_CAMERA_IMAGE"); set => cameraImage = value; }
+		// The player closes the camera without taking a photo (the pick answers CANCELLED).
+		public static bool UserCancelsPick;
 		public static MediaLibrary.MediaLibraryService MediaLibrary { get; } = new MediaLibrary.MediaLibraryService();
 		public static NotificationService NotificationService { get; } = new NotificationService();
 	}
@@ -77,7 +79,8 @@ namespace VoxelBusters.NativePlugins.MediaLibrary
 			{
 				var tex = new Texture2D(2, 2);
 				tex.LoadImage(bytes);
-				_onCompletion?.Invoke(ePickImageFinishReason.SELECTED, tex);
+				if (NPBinding.UserCancelsPick) _onCompletion?.Invoke(ePickImageFinishReason.CANCELLED, null);
+				else _onCompletion?.Invoke(ePickImageFinishReason.SELECTED, tex);
 			});
 		}
 	}

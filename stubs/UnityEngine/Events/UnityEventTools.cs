@@ -9,6 +9,7 @@ namespace UnityEditor.Events
 	{
 		public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => Add(unityEvent, call, new object[0]);
 		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => Add(unityEvent, call, null);
+		public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) => Add(unityEvent, call, new object[] { argument });
 
 		static void Add(UnityEventBase unityEvent, Delegate call, object[] arguments)
 		{

@@ -9,6 +9,9 @@ namespace UnityEngine.UI
 	{
 		Color m_Color = Color.white;
 		public virtual Color color { get => m_Color; set => m_Color = value; }
+
+		// Unity adds the required CanvasRenderer with the Graphic; if the engine has not, Awake adds it.
+		protected virtual void Awake() { if (GetComponent<CanvasRenderer>() == null) gameObject.AddComponent<CanvasRenderer>(); }
 	}
 
 	public abstract class MaskableGraphic : Graphic { }

@@ -1,0 +1,353 @@
+// Job "attack" (issue 9) through the scene the host builds: load enemies, find a grid, drop, fight, results, logs, replays.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameHost;
+using UnityEngine;
+using Xunit;
+
+public class AttackJobTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "attack-" + Guid.NewGuid().ToString("N"));
+	GameController gc;
+	UIController ui => gc.uiController;
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		GameServer.Backend.path = null;
+		Everyplay.UserClosesSharingModal = false;
+		try { Directory.Delete(dir, true); } catch (IOException) { }
+	}
+
+	void Start()
+	{
+		Engine.Reset();
+		Engine.DataPath = Path.Combine(dir, "player");
+		GameServer.Backend.path = Path.Combine(dir, "server");
+		SceneBuilder.Build();
+		Program.Run(3f);
+		gc = UnityEngine.Object.FindObjectOfType<GameController>();
+	}
+
+	// A player who is past tutorial 01 comes back (own grid on the server).
+	void Veteran(int energy = 5000, int sparqs = 100)
+	{
+		Start();
+		gc.CloudSyncGrid();
+		Program.Run(0.5f);
+		var ds = gc.cloudServices.gridDataSet;
+		ds.Put("level01", "complete"); ds.Put("energy", energy.ToString()); ds.Put("sparqs", sparqs.ToString());
+		ds.SaveDataLocally();
+		Start();
+	}
+
+	static string C(string command) => Program.Command(command);
+
+	static StructureDynamoDTO S(string type, float x, float z, string level = "1", float energy = 0) => new StructureDynamoDTO {
+		type = type, level = level, x_position = x, z_position = z, energy_in_storage = energy, network = 1, upgradingTo = "", upgradeNotificationID = "", buildCompletedTime = DateTime.UtcNow.AddDays(-1), upgradingBot = -1 };
+
+	// Another player's grid of map 01, saved the way a client saves it.
+	static void Opponent(string id, int epoc, params StructureDynamoDTO[] structures)
+	{
+		var g = new GridsDynamoDTO { user_id = id, user_name = "Foe " + id, map = "01", arn_endpoint = "GCM:dev-" + id, cloak_duration = 6, epoc_time = epoc,
+			cloaked_until = DateTime.UtcNow.AddDays(-1), timestamp = DateTime.UtcNow.AddDays(-1), structures = structures.ToList() };
+		GameServer.Backend.Invoke("syncGrid", "{\"isSimulationGrid\":false," + g.GetJsonString().Remove(0, 1));
+	}
+
+	string ServerFile(string name) => File.ReadAllText(Path.Combine(dir, "server", name));
+	string ServerGrid(string id) => ThirdParty.Json.LitJson.JsonMapper.ToObject(ServerFile("grids.json"))[id].ToJson();
+
+	// Queues the enemies in the program-simulation panel, then lets their load time pass.
+	void Load(params string[] types)
+	{
+		if (!ui.programSimulationManager.gameObject.activeSelf) C("click Simulate Button");
+		foreach (var t in types) C("click Load Panel " + t + "/Load Button");
+		for (int i = 0; i < types.Length; i++)
+		{
+			foreach (var eo in gc.enemyOptionManager.dictionary.Values) eo.timeNextCompleted = DateTime.UtcNow.AddSeconds(-1);
+			Program.Run(0.1f);
+		}
+	}
+
+	void Drop(string type, float x, float y) { C("click Spawn " + type); C("touch " + x + " " + y); }
+
+	[Fact]
+	public void LoadEnemiesQueueCountDownAndCancelRefunds()
+	{
+		Veteran(energy: 1000);
+		C("click Simulate Button");
+		var d = gc.enemyOptionManager.dictionary;
+		Assert.Equal(new[] { "crawler", "hatcher", "grunt", "centurion" }, d.Keys);
+		Assert.Equal((1, 10, 1, 15, 0.8f, 100f), (d["crawler"].level, d["crawler"].currentCost, d["crawler"].currentZbs, d["crawler"].timeToLoad, d["crawler"].speed[1], d["crawler"].health[1]));
+		Assert.Equal((95, 4, 60), (d["hatcher"].currentCost, d["hatcher"].currentZbs, d["hatcher"].timeToLoad));
+		Assert.Equal("35", ui.programSimulationManager.centurionEnemyLoadPanel.costText.text);
+
+		C("click Load Panel crawler/Load Button"); C("click Load Panel crawler/Load Button"); C("click Load Panel grunt/Load Button");
+		Assert.Equal(1000 - 10 - 10 - 25, gc.energy);
+		Assert.Equal((2, 0), (d["crawler"].amountQueued, d["crawler"].amountLoaded));
+		Assert.Equal("4/100 ZBs", ui.programSimulationManager.zbText.text);
+		Assert.False(ui.programSimulationManager.startSimulationButton.interactable);
+		d["crawler"].timeNextCompleted = DateTime.UtcNow.AddSeconds(-1);
+		Program.Run(0.2f);
+		Assert.Equal((1, 1), (d["crawler"].amountQueued, d["crawler"].amountLoaded));
+		Assert.True(ui.programSimulationManager.startSimulationButton.interactable);
+		Assert.Equal("1", ui.enemySpawnButtonDictionary["crawler"].amountLoadedText.text);
+
+		C("click Load Panel crawler/Cancel Button");
+		Assert.Equal(1000 - 10 - 10 - 25 + 10, gc.energy);
+		Assert.Equal((0, 1), (d["crawler"].amountQueued, d["crawler"].amountLoaded));
+		Assert.Equal("3/100 ZBs", ui.programSimulationManager.zbText.text);
+
+		// Short of energy: the SPARQ price of the shortfall, paid on the modal's SPARQ button.
+		gc.energy = 45;
+		C("click Load Panel hatcher/Load Button");
+		Assert.Equal("1", ui.modalPanelGenerator.modalPanel.button3.GetComponentInChildren<UnityEngine.UI.Text>().text);
+		C("click Modal Panel/Button3");
+		Assert.Equal((99, 1, 0f), (gc.sparqs, d["hatcher"].amountQueued, gc.energy));
+	}
+
+	[Fact]
+	public void TutorialAttackLoadsTheTutorialGrid()
+	{
+		Start();
+		for (int i = 0; i < 7; i++) C("click Dialog Panel Button");
+		C("click Simulate Button");
+		for (int i = 0; i < 3; i++) C("click Dialog Panel Button");
+		C("click Load Panel grunt/Load Button");
+		C("click Dialog Panel Button"); C("click Dialog Panel Button");
+		Assert.Equal("clicked Canvas/Program Simulation/Start Simulation Button", C("click Start Simulation Button"));
+		Program.Run(1f);
+		Assert.True(gc.simulationMode);
+		Assert.Equal("tutorial1", gc.cloudServices.simGrid.user_id);
+		Assert.Equal(4, gc.allStructures.Length);
+		Assert.StartsWith("SCOUT", ui.simulateUIManager.clockManager.clockText.text);
+		Assert.False(ui.simulateUIManager.nextGridButton.gameObject.activeSelf);
+		Drop("grunt", 200, 540);
+		Assert.True(gc.simulationUnderway);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<EnemyClass>());
+	}
+
+	[Fact]
+	public void AttackReviewsTheOldestOpponentGridThenNextGridAndAttack()
+	{
+		Veteran(energy: 1000, sparqs: 10);
+		Opponent("oppB01", 2000, S("connector", 0, 0));
+		Opponent("oppA01", 1000, S("connector", 0, 0), S("battery", 2, 0));
+		Load("grunt");
+		C("click Start Simulation Button");
+		Program.Run(1f);
+		Assert.Equal("oppA01", gc.cloudServices.simGrid.user_id);
+		Assert.Equal("Foe oppA01", ui.simulateUIManager.usernameText.text);
+		Assert.Contains("\"under_attack\":1", ServerGrid("oppA01"));
+
+		Assert.NotNull(C("click Next Grid Button"));
+		Program.Run(1f);
+		Assert.Equal(1000 - Utils.CHANGE_GRID_ENERGY_COST, gc.energy);
+		Assert.Equal("oppB01", gc.cloudServices.simGrid.user_id);
+		Assert.Contains("\"under_attack\":0", ServerGrid("oppA01"));
+		Assert.Single(gc.allStructures);
+
+		Drop("grunt", 200, 540);
+		Program.Run(0.5f);
+		Assert.Contains("\"under_attack\":2", ServerGrid("oppB01"));
+		Assert.False(ui.simulateUIManager.nextGridButton.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void NextGridWithoutEnergyAsksForSparqsAndCancelKeepsTheButton()
+	{
+		Veteran(energy: 100, sparqs: 10);
+		Opponent("oppA01", 1000, S("connector", 0, 0));
+		Opponent("oppB01", 2000, S("connector", 0, 0));
+		Load("grunt");
+		C("click Start Simulation Button");
+		Program.Run(1f);
+		gc.energy = 20;
+		C("click Next Grid Button");
+		Assert.StartsWith("Not enough energy to change grid!", ui.modalPanelGenerator.modalPanel.questionText.text);
+		C("click Modal Panel/Button1");
+		Assert.True(ui.simulateUIManager.nextGridButton.gameObject.activeSelf);
+		C("click Next Grid Button"); C("click Modal Panel/Button3");
+		Program.Run(1f);
+		Assert.Equal((9, 0f, "oppB01"), (gc.sparqs, gc.energy, gc.cloudServices.simGrid.user_id));
+	}
+
+	[Fact]
+	public void NoOpponentEndsWithATooltipAndAnEmptyIdListFallsBackToSetup()
+	{
+		Veteran();
+		Load("grunt");
+		C("click Start Simulation Button");
+		Program.Run(1f);
+		Assert.Contains("weren't able to generate a grid", ui.toolTipText.text);
+		Assert.True(ui.endSimulationManager.gameObject.activeSelf);
+		Opponent("oppA01", 1000, S("connector", 0, 0));
+		gc.potentialSimulationGridIds.Clear();
+		gc.cloudServices.LoadNextSimGrid();
+		Program.Run(1f);
+		Assert.Equal("oppA01", gc.cloudServices.simGrid.user_id);
+	}
+
+	[Fact]
+	public void FightBreaksTheGridThenResultsArePaidSavedAndTheDefenderIsCloakedAndNotified()
+	{
+		Veteran(energy: 1000);
+		Opponent("oppA01", 1000, S("connector", 0, 0), S("battery", 3, 0, energy: 400));
+		Load("crawler", "crawler", "crawler");
+		C("click Start Simulation Button");
+		Program.Run(1f);
+		int credits = gc.credits;
+		Drop("crawler", 200, 540); Drop("crawler", 200, 500); Drop("crawler", 1700, 540);
+		var enemy = UnityEngine.Object.FindObjectsOfType<EnemyClass>().First();
+		Assert.Equal((0.8f, 1f, 25f, 100f), (enemy.speed, enemy.fireRate, enemy.attackPower, enemy.healthScript.maxHealth));
+		for (int i = 0; i < 120 && !ui.endSimulationManager.gameObject.activeSelf; i++) Program.Run(1f);
+		Assert.True(ui.endSimulationManager.gameObject.activeSelf);
+		Program.Run(4f);
+		float destroyed = gc.gridDestroyedPercent;
+		Assert.True(destroyed >= 50f);
+		Assert.Equal(destroyed.ToString("N0") + "%", ui.endSimulationManager.destroyedText.text);
+		Assert.Equal(gc.creditsEarned.ToString("N0"), ui.endSimulationManager.creditsText.text);
+		Assert.True(gc.creditsEarned > 0);
+		Assert.Equal(credits + gc.creditsEarned, gc.credits);
+		Assert.True(ui.endSimulationManager.okButton.gameObject.activeSelf);
+
+		var sims = ServerFile("dynamodb/Simulations.json");
+		Assert.Contains(gc.lastSimulationId, sims);
+		Assert.Contains("oppA01", sims);
+		var grid = ThirdParty.Json.LitJson.JsonMapper.ToObject(ServerFile("grids.json"))["oppA01"];
+		Assert.Equal("0", grid["under_attack"].ToString());
+		int cloakUntil = (int)grid["epoc_time"] - Utils.GetSecondsSinceEpoch(DateTime.UtcNow);
+		if (destroyed >= 60f) Assert.InRange(cloakUntil, 6 * 3600 - 60, 6 * 3600);
+		Assert.Contains("GRID ATTACKED", ServerFile("sns.log"));
+
+		C("click End Simulation/Ok Button");
+		C("click Modal Panel/Button1");
+		Program.Run(1f);
+		Assert.False(gc.simulationMode);
+		Assert.True(ui.buildUI.activeSelf);
+		Assert.Equal("false", gc.cloudServices.canViewReplays);
+	}
+
+	[Fact]
+	public void DefencesStructuresHurtSlowAndExplode()
+	{
+		Veteran();
+		Opponent("oppA01", 1000, S("solarTurret", 0, 3), S("windTurbine", -4, -3), S("cspTower", 4, -3), S("geothermalField", 0, -3), S("battery", 8, 3, "3B", 100));
+		Load("grunt", "grunt", "grunt", "grunt", "grunt");
+		C("click Start Simulation Button");
+		Program.Run(1f);
+		var cam = Camera.main;
+		EnemyClass DropAt(float x, float z)
+		{
+			var p = cam.WorldToScreenPoint(new Vector3(x, 0, z));
+			Drop("grunt", p.x, p.y);
+			return UnityEngine.Object.FindObjectsOfType<EnemyClass>().OrderBy(e => (e.transform.position - new Vector3(x, 0, z)).sqrMagnitude).First();
+		}
+		var nearTurret = DropAt(0, 4.2f); var nearBlades = DropAt(-4, -4.2f); var nearBeam = DropAt(5.2f, -3); var slowed = DropAt(0, -4.2f);
+		var battery = gc.allStructures.Select(s => s.GetComponent<StructureClass>()).First(s => s.structureType == "battery");
+		var nearBattery = DropAt(8, 4.2f);
+		Program.Run(2f);
+		foreach (var e in new[] { nearTurret, nearBlades, nearBeam }) Assert.True(!e || e.healthScript.currentHealth < e.healthScript.maxHealth, e.name);
+		Assert.True((float)typeof(EnemyClass).GetField("speedMultiplyer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(slowed) < 1f);
+		float before = nearBattery ? nearBattery.healthScript.currentHealth : 0f;
+		battery.GetComponent<HealthScript>().TakeDamage(100000f);
+		Program.Run(0.5f);
+		Assert.True(battery.broken);
+		Assert.True(!nearBattery || nearBattery.healthScript.currentHealth < before);
+	}
+
+	[Fact]
+	public void HatcherDeathDropsThreeCrawlersOnTheGround()
+	{
+		Veteran();
+		Opponent("oppA01", 1000, S("battery", 0, 0));
+		Load("hatcher", "crawler");
+		C("click Start Simulation Button");
+		Program.Run(1f);
+		Drop("hatcher", 200, 540);
+		Program.Run(3f);
+		var hatcher = UnityEngine.Object.FindObjectOfType<EnemyClass>();
+		hatcher.transform.position += new Vector3(0, 0.3f, 0);
+		hatcher.healthScript.TakeDamage(100000f);
+		Program.Run(0.2f);
+		var crawlers = UnityEngine.Object.FindObjectsOfType<EnemyClass>().Where(e => e.type == "crawler").ToList();
+		Assert.Equal(3, crawlers.Count);
+		Assert.All(crawlers, c => Assert.True(Mathf.Abs(c.transform.position.y - Utils.ENEMY_Y_POSITION) < 0.05f));
+		Assert.Equal((4, 0), (gc.enemiesUsedDictionary["crawler"].numLoaded, gc.enemiesUsedDictionary["crawler"].numDestroyed));
+		Assert.Equal(1, gc.enemiesUsedDictionary["hatcher"].numDestroyed);
+		Assert.False(ui.endSimulationManager.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void SystemLogsShowAttacksAndDefencesNewestFirstAndTheBadgeCountsNewDefences()
+	{
+		Veteran();
+		var cs = gc.cloudServices;
+		string me = cs.hashId;
+		int now = Utils.GetSecondsSinceEpoch(DateTime.UtcNow);
+		SimulationResultDTO R(string att, string def, int ago, string name) => new SimulationResultDTO {
+			sim_id = att + "01" + (now - ago).ToString("D10"), epoc_time = now - ago, simulating_user_id = att, simulating_user_name = name, defending_user_id = def,
+			defending_user_name = name, percent_grid_destroyed = 40, energy_collected = 100, credits_earned = 5, replay_link = "null", timestamp = DateTime.UtcNow.AddSeconds(-ago),
+			enemiesUsed = new List<EnemiesUsedDTO> { new EnemiesUsedDTO { type = "grunt", level = 1, numLoaded = 3, numDestroyed = 2 } } };
+		cs.CloudSyncSimulationResult(R("x", me + "01", 300, "Old foe"));
+		cs.CloudSyncSimulationResult(R("y", me + "01", 100, "New foe"));
+		cs.CloudSyncSimulationResult(R(me, "z01", 200, "Victim"));
+		Program.Run(0.5f);
+		cs.UpdateSimulationDefenseBadgeCount();
+		Program.Run(0.5f);
+		Assert.Equal("2", ui.defenseBadgeText.text);
+		Assert.True(ui.defenseBadgeText.transform.parent.gameObject.activeSelf);
+
+		C("click System Logs Button");
+		Program.Run(0.5f);
+		var logs = ui.systemLogsPanel.scrollPanelTransform.GetComponentsInChildren<LogPanel>();
+		Assert.Equal(new[] { "New foe", "Old foe" }, logs.Select(l => l.aliasText.text));
+		Assert.Equal("MAP 01", logs[0].mapText.text);
+		Assert.False(ui.defenseBadgeText.transform.parent.gameObject.activeSelf);
+		C("click System Logs Panel/Simulations Tab");
+		Program.Run(0.5f);
+		Assert.Equal(new[] { "Victim" }, ui.systemLogsPanel.scrollPanelTransform.GetComponentsInChildren<LogPanel>().Select(l => l.aliasText.text));
+		cs.UpdateSimulationDefenseBadgeCount();
+		Program.Run(0.5f);
+		Assert.Equal("0", ui.defenseBadgeText.text);
+	}
+
+	[Fact]
+	public void SharedReplayIsUploadedLinkedRewardedAndPlaysFromTheLog()
+	{
+		Veteran(sparqs: 10);
+		Opponent("oppA01", 1000, S("connector", 0, 0));
+		Load("crawler");
+		C("click Start Simulation Button");
+		Program.Run(1f);
+		Drop("crawler", 200, 540);
+		Program.Run(2f);
+		C("click End Simulation Button");
+		Program.Run(4f);
+		C("click End Simulation/Ok Button");
+		C("click Modal Panel/Button2");
+		Program.Run(1f);
+		Assert.Equal("Uploading your video earns you 5 SPARQS!", ui.modalPanelGenerator.modalPanel.questionText.text);
+		C("click Modal Panel/Button1");
+		Assert.Equal(15, gc.sparqs);
+		Assert.Equal("true", gc.cloudServices.canViewReplays);
+		Assert.False(gc.simulationMode);
+		int video = Everyplay.Uploaded.Keys.Max();
+		Assert.Equal("Foe oppA01", Everyplay.Uploaded[video].metadata["defending_user_name"]);
+		Assert.Contains("\"replay_link\":{\"S\":\"" + video + "\"}", ServerFile("dynamodb/Simulations.json").Replace(" ", ""));
+
+		C("click System Logs Button");
+		C("click System Logs Panel/Simulations Tab");
+		Program.Run(0.5f);
+		var log = ui.systemLogsPanel.scrollPanelTransform.GetComponentInChildren<LogPanel>();
+		log.replayButton.onClick.Invoke();
+		Program.Run(0.5f);
+		Assert.Equal("https://api.everyplay.com/videos/" + video, Everyplay.PlayedUrls.Last());
+		log.InitLogPanel(new SimulationResultDTO { sim_id = "x01" + "1234567890", replay_link = "null", timestamp = DateTime.UtcNow }, true);
+		Assert.False(log.replayButton.gameObject.activeSelf);
+		log.noReplayText.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Assert.StartsWith("Hmmm...the cameras must have gone down", ui.toolTipText.text);
+	}
+}
