@@ -32,6 +32,8 @@ namespace GameHost
 			SceneBuilder.VisionUrl = Arg("--vision-url", "GAME_VISION_URL") ?? GameStubs.GoogleVisionStandIn.Start();
 			Console.WriteLine("data folder: " + System.IO.Path.GetFullPath(Engine.DataPath) + "  vision: " + SceneBuilder.VisionUrl);
 			SceneBuilder.Build();
+			Engine.Frame();
+			Engine.Pause(false); // as a mobile player does once the app has started
 			Run(3f);
 			string last = Screen.Show();
 			Console.WriteLine(last);
@@ -104,7 +106,12 @@ namespace GameHost
 					return Screen.PathOf(d.transform) + " = " + d.value + (d.value < d.options.Count ? " (" + d.options[d.value].text + ")" : "");
 				}
 				case "wait": Run(a.Length > 1 ? F(a[1]) : 1f); return null;
-				case "pause": Pause(a.Length > 1 ? F(a[1]) : 0f); return a.Length > 1 ? "paused " + a[1] + " s and resumed" : "paused";
+				case "pause":
+				{
+					var gc = UnityEngine.Object.FindObjectOfType<GameController>();
+					Pause(a.Length > 1 ? F(a[1]) : 0f);
+					return a.Length == 1 ? "paused" : "paused " + a[1] + " s and resumed" + (gc != UnityEngine.Object.FindObjectOfType<GameController>() ? "; the scene was reloaded" : "");
+				}
 				case "resume": Engine.Pause(false); Run(0.3f); return "resumed";
 				case "show": return Screen.Show();
 				case "buttons": return string.Join("\n", Screen.Buttons());
@@ -160,7 +167,7 @@ namespace GameHost
 			var hits = all.Where(c => Screen.PathOf(c.transform) == path).ToList();
 			if (hits.Count == 0) hits = all.Where(c => ("/" + Screen.PathOf(c.transform)).EndsWith("/" + path)).ToList();
 			foreach (var cmp in new[] { StringComparison.Ordinal, StringComparison.OrdinalIgnoreCase })
-				if (hits.Count == 0) hits = all.Where(c => Screen.Visible(c.transform) && c.GetComponentInChildren<Text>() is Text t && t.text.Equals(path, cmp)).ToList();
+				if (hits.Count == 0) hits = all.Where(c => Screen.Visible(c.transform) && c.GetComponentInChildren<Text>() is Text t && Screen.Plain(t.text).Equals(path, cmp)).ToList();
 			var live = hits.Where(c => c.gameObject.activeInHierarchy).ToList();
 			why = hits.Count == 0 ? "no " + typeof(T).Name + " at " + path : live.Count == 0 ? typeof(T).Name + " " + Screen.PathOf(hits[0].transform) + " is inactive" : null;
 			if (live.Count > 1) { why = "ambiguous: " + string.Join(", ", live.Select(c => Screen.PathOf(c.transform))); return null; }

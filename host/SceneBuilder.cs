@@ -30,13 +30,15 @@ namespace GameHost
 			made.Clear();
 			if (!prefabs) BuildPrefabs();
 
-			var cam = Root("Main Camera", typeof(Camera), typeof(HandleTouch), typeof(CameraManager));
+			var cam = Root("Main Camera", typeof(Camera), typeof(HandleTouch));
 			cam.tag = "MainCamera";
 			cam.transform.position = new Vector3(0.25f, 5f, 0f);
 			cam.transform.rotation = Quaternion.Euler(90, 0, 0);
 			var camera = cam.GetComponent<Camera>();
 			camera.orthographic = true; camera.orthographicSize = 6.5f;
-			cam.GetComponent<CameraManager>().fastBloom = cam.AddComponent<Behaviour>();
+			// Not on the camera: a reloaded scene's camera removes itself (HandleTouch keeps the first one), the bloom must stay.
+			var bloom = Root("CameraManager", typeof(CameraManager));
+			bloom.GetComponent<CameraManager>().fastBloom = bloom.AddComponent<Behaviour>();
 			cam.GetComponent<HandleTouch>().dragShell = templates["dragShell"];
 
 			var gcGo = Root("GameController", typeof(GameController), typeof(AWSMobileAnalytics), typeof(AWSSNSManager), typeof(NotificationManager), typeof(UnityAdsManager));
@@ -81,12 +83,14 @@ namespace GameHost
 			gc.canvas = canvas.GetComponent<Canvas>();
 			foreach (var r in Roots.ToList()) foreach (var c in r.GetComponentsInChildren<MonoBehaviour>(true).ToList()) WireAll(c);
 			foreach (var v in made.OfType<GoogleVisionApiManager>()) if (VisionUrl != null) { v.url = VisionUrl; v.apiKey = "stand-in"; }
+			ui.frenemyPanelManager.frenemyDictionary = null; // Unity serializes no Dictionary: null until the frenemies are first loaded (MoreSparqsManager.LoadFrenemies)
 			Bind(ui, cs, gc, map);
 			foreach (var name in new[] { "dialogPanel", "toolTipPanel", "dragHud", "endSimulationManager", "simulateUIManager", "programSimulationManager", "worldMapManager",
 				"settingsPanelManager", "triviaManager", "structureInfoPanelManager", "structureMenuManager", "moreSparqsManager", "loginPanelManager",
 				"frenemyPanelManager", "systemLogsPanel" })
 				Obj(typeof(UIController).GetField(name).GetValue(ui))?.SetActive(false);
 			ui.modalPanelGenerator.modalPanel.gameObject.SetActive(false);
+			ui.modalPanelGenerator.sparqIcon = Resources.Load<Sprite>("sparq");
 
 			// Awake order: the tagged GameController and UI hub first (others find them in Awake), then the rest.
 			foreach (var r in Roots.OrderBy(r => r.tag == "GameController" ? 0 : r.tag == "UiController" ? 1 : 2).ToList()) if (r && !r.activeSelf) r.SetActive(true);
@@ -225,7 +229,7 @@ namespace GameHost
 			["collectionFountainPrefab"] = new[] { typeof(ParticleSystem), typeof(CollectionFountainManager) },
 			["HealthbarPrefab"] = new[] { typeof(RectTransform), typeof(Image) },
 			["enemiesUsedPrefab"] = new[] { typeof(RectTransform), typeof(EnemiesUsedPanel) },
-			["frenemyButtonPrefab"] = new[] { typeof(RectTransform), typeof(FrenemyButtonManager) },
+			["frenemyButtonPrefab"] = new[] { typeof(RectTransform), typeof(FrenemyButtonManager), typeof(CloneName) },
 			["optionButtonPrefab"] = new[] { typeof(RectTransform), typeof(MoreSparqsOptionButtonManager), typeof(CloneName) },
 			["supplyPackPrefab"] = new[] { typeof(RectTransform), typeof(SupplyPackPanelManager), typeof(CloneName) },
 			["packContentsPrefab"] = new[] { typeof(RectTransform), typeof(PackContentsPanelManager) },
@@ -238,6 +242,7 @@ namespace GameHost
 			g = Make(prefabs, Nice(n).Replace(" Prefab", ""), comps);
 			templates[n] = g;
 			foreach (var d in g.GetComponents<DestroyByTime>()) { d.lifetime = 1.5f; d.actuallyDestroy = true; }
+			if (g.GetComponent<CollectionFountainManager>() is CollectionFountainManager cf) cf.particleSystem = g.GetComponent<ParticleSystem>();
 			if (g.GetComponent<Button>() != null) Add<Text>(g.transform, "Text");
 			bool was = inPrefab; inPrefab = true;
 			foreach (var c in g.GetComponents<MonoBehaviour>()) WireAll(c);
@@ -328,8 +333,9 @@ namespace GameHost
 			sc.structureSelectedImage.SetActive(false);
 			if (type != "connector")
 			{
-				var cim = Add<ConnectionImagesManager>(t, "Connection Images");
-				cim.sc = sc;
+				sc.cim = Add<ConnectionImagesManager>(t, "Connection Images");
+				sc.cim.sc = sc;
+				foreach (var f in Fields(typeof(ConnectionImagesManager)).Where(f => f.FieldType == typeof(SpriteRenderer))) f.SetValue(sc.cim, Add<SpriteRenderer>(sc.cim.transform, Nice(f.Name)));
 			}
 			if (turret)
 			{
@@ -468,11 +474,12 @@ namespace GameHost
 				var spbm = (StructurePanelButtonManager)f.GetValue(sip);
 				spbm.name = Nice(f.Name.Replace("SPBM", ""));
 				spbm.button.name = spbm.name + " Button";
-				spbm.button.GetComponentInChildren<Text>().text = spbm.name;
+				spbm.button.GetComponentInChildren<Text>(true).text = spbm.name;
 			}
 			foreach (var c in Fields(typeof(StructureInfoPanelManager)).Where(f => f.Name.EndsWith("SPBM")).Select(f => (Component)f.GetValue(sip)).Append(sip.buildButton)) c.transform.SetParent(sip.buildPanel.transform, false);
 			UnityEditor.Events.UnityEventTools.AddBoolPersistentListener(sip.buildButton.onClick, sip.gameObject.SetActive, false);
 			foreach (var star in new[] { ui.mapUIManager.networkStarManager, ui.mapUIManager.cleanAirStarManager, ui.mapUIManager.energyStarManager }) star.button.name = star.name;
+			foreach (var sup in new[] { sip.sup1, sip.sup2, sip.sup3A, sip.sup3B }) Add<Text>(sup.lockPanel.transform, "Lock").text = "LOCKED";
 			var upgrades = Make(ui.novisShopManager.transform, "Upgrades").transform;
 			for (int pos = 0; pos < 14; pos++)
 			{
@@ -484,6 +491,8 @@ namespace GameHost
 				pu.amount = pu.type == "Builder Bots" ? 1 : pu.type == "Energy Storage" ? 2500 * (tier + 1) : pu.type == "Recycle Amount" ? 5 : 2;
 				pu.cost = new[] { 500, 1500, 3000, 6000, 10000, 15000, 25000 }[tier];
 			}
+			foreach (var (sup, level) in new[] { (sip.sup1, "1"), (sip.sup2, "2"), (sip.sup3A, "3A"), (sip.sup3B, "3B") })
+				sup.mainPanelButton.GetComponentInChildren<Text>(true).text = "Level " + level;
 			var smm = ui.structureMenuManager;
 			Make(smm.finishBuildButton.transform, "Cost", typeof(UpgradeButton));
 			var pum = ui.purgoUIManager;
@@ -520,7 +529,8 @@ namespace GameHost
 			On(ui.quickLoginButton, () => ui.loginPanelManager.Init("login"));
 			On(ui.worldMapButton, ui.worldMapManager.Open);
 			var shop = ui.novisShopManager.gameObject.AddComponent<CanvasGroup>();
-			void Shop(bool open) { shop.alpha = open ? 1 : 0; shop.interactable = open; if (open) ui.novisShopManager.SetPurgoUpgradeInfo(); }
+			// Kept active (PurgoClass finds its tiles by tag when the data loads) and hidden by its CanvasGroup.
+			void Shop(bool open) { shop.alpha = open ? 1 : 0; shop.interactable = open; if (open) { shop.gameObject.SetActive(true); ui.novisShopManager.SetPurgoUpgradeInfo(); } }
 			Shop(false);
 			On(ui.novisShopButton, () => Shop(true));
 			On(ui.toolTipPanel.GetComponent<Button>(), ui.HideToolTip);
@@ -547,7 +557,13 @@ namespace GameHost
 			New(lp, "Register Button", lp.GoToRegister); New(lp, "Login Button", () => lp.GoToLogin(false));
 			var fp = ui.frenemyPanelManager;
 			On(fp.acceptRequestButton, fp.AcceptFrenemyRequest); On(fp.claimRewardButton, fp.ClaimFrenemyReward);
-			New(fp, "Send Request Button", fp.SendFrenemyRequest);
+			New(fp.requestFrenemyElements.transform, "Send Request Button", fp.SendFrenemyRequest);
+			// The request form and the selected frenemy's details (the SPARQ amount in a row of its own, which the panel hides).
+			fp.emailInputField.transform.SetParent(fp.requestFrenemyElements.transform, false);
+			foreach (var c in new Component[] { fp.emailAddressText, fp.detailDateAcceptedText, fp.detailLastActiveText, fp.acceptRequestButton, fp.claimRewardButton })
+				c.transform.SetParent(fp.existingFrenemyElements.transform, false);
+			fp.detailSparqAmount.transform.SetParent(Make(fp.existingFrenemyElements.transform, "Sparq Amount Row").transform, false);
+			fp.claimRewardSparqText.transform.SetParent(fp.claimRewardButton.transform, false);
 			var sl = ui.systemLogsPanel;
 			On(sl.simulationsTab, () => sl.ToggleLogShowing(true)); On(sl.defenseTab, () => sl.ToggleLogShowing(false));
 			New(sl, "Everyplay Button", () => EveryplayManager.instance.LaunchEveryplay());
@@ -557,6 +573,8 @@ namespace GameHost
 			var smm = ui.structureMenuManager;
 			On(smm.repairAllButton, () => { gc.UpdateRepairAllCost(); gc.RepairAllStructures(); });
 			New(ui.novisShopManager, "Close Button", () => Shop(false));
+			foreach (var pu in ui.novisShopManager.GetComponentsInChildren<PurgoUpgrade>(true))
+				pu.mainPanelButton.GetComponentInChildren<Text>(true).text = pu.type + " +" + pu.amount + (pu.type == "Recycle Amount" ? "%" : pu.type == "Cloak Duration" ? " h" : "");
 			foreach (var panel in new Component[] { sip, ui.programSimulationManager, ui.worldMapManager, ui.settingsPanelManager, ui.moreSparqsManager,
 				ui.frenemyPanelManager, ui.systemLogsPanel, ui.GetComponentInChildren<SupplyPacksManager>(true) })
 			{
@@ -566,9 +584,9 @@ namespace GameHost
 		}
 	}
 
-	// Names each More SPARQs option and supply pack copy after its id, so that a player can click one ("click unityAds/Option Button").
+	// Names each More SPARQs option, supply pack and frenemy copy after its id (a frenemy: its email, or "Request"), so that a player can click one ("click unityAds/Option Button").
 	public class CloneName : MonoBehaviour
 	{
-		void Start() { var o = GetComponent<MoreSparqsOptionButtonManager>(); name = o != null ? o.id : GetComponent<SupplyPackPanelManager>().supplyPack.abbreviation; }
+		void Start() { var o = GetComponent<MoreSparqsOptionButtonManager>(); var f = GetComponent<FrenemyButtonManager>(); name = o != null ? o.id : f != null ? f.frenemy?.email ?? "Request" : GetComponent<SupplyPackPanelManager>().supplyPack.abbreviation; }
 	}
 }

@@ -24,9 +24,12 @@ namespace GameHost
 		static string Texts(Transform t, Func<Transform, bool> skip = null) =>
 			string.Join(" | ", Tree(t, x => !Visible(x) || (skip != null && skip(x)))
 				.Select(x => x.GetComponent<Text>()).Where(x => x != null && x.enabled && x.text.Trim().Length > 0)
-				.Select(x => (x.text.Any(char.IsLetter) || x.name == "Text" ? "" : x.name + "=") + x.text.Replace("\n", " ").Trim()));
+				.Select(x => (x.transform.parent.GetComponent<Toggle>() is Toggle g ? (g.isOn ? "[x] " : "[ ] ") : "") + (x.text.Any(char.IsLetter) || x.name == "Text" ? "" : x.name + "=") + Plain(x.text)));
 
-		static string Label(Button b) { var t = b.GetComponentInChildren<Text>(); return t != null && t.text.Length > 0 ? t.text : b.name; }
+		// Text without its rich-text tags (<color=...>, <size=...>) and line breaks.
+		public static string Plain(string s) => System.Text.RegularExpressions.Regex.Replace(s, "<[^>]*>", "").Replace("\n", " ").Trim();
+
+		static string Label(Button b) { var t = b.GetComponentInChildren<Text>(); return t != null && t.text.Length > 0 ? Plain(t.text) : b.name; }
 
 		public static IEnumerable<string> Buttons() =>
 			All().Select(t => t.GetComponent<Button>()).Where(b => b != null && b.IsActive() && b.IsInteractable() && Visible(b.transform))
@@ -94,7 +97,9 @@ namespace GameHost
 		public static string Diff(string before, string after)
 		{
 			var old = new HashSet<string>(before.Split('\n'));
-			var lines = after.Split('\n').Where(l => !old.Contains(l)).ToList();
+			var now = new HashSet<string>(after.Split('\n'));
+			var lines = after.Split('\n').Where(l => !old.Contains(l)).Concat(before.Split('\n').Where(l => !now.Contains(l) && !l.StartsWith(" ") && l.Contains(':') &&
+				!after.Split('\n').Any(n => n.Split(':')[0] == l.Split(':')[0] && n.Contains(':'))).Select(l => "gone: " + l.Split(':')[0])).ToList();
 			return lines.Count == 0 ? "(no change on screen)" : string.Join("\n", lines);
 		}
 	}

@@ -1,8 +1,8 @@
 /*
  * One of Purgo's builder bots. While building it remembers the map, the structure type and level
  * it builds and when that build completes. It is saved as "map|type|level|completeDate" (the date
- * in round-trip "O" form), or an empty string when idle, so it never contains the "," that
- * separates bots in the saved "bBots" string.
+ * in round-trip "O" form; an idle bot has an empty map), so it is never empty and never contains
+ * the "," that separates bots in the saved "bBots" string.
  */
 using System;
 using System.Globalization;
@@ -17,7 +17,7 @@ public class BuilderBot {
 
 	public BuilderBot(string dbString) {
 		string[] args = (dbString ?? string.Empty).Split('|');
-		if (args.Length == 4) {
+		if (args.Length == 4 && args[0].Length > 0) {
 			SetBuilderBot(args[0], args[1], args[2], DateTime.Parse(args[3], CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind).ToUniversalTime());
 		} else {
 			ResetBot();
@@ -41,9 +41,6 @@ public class BuilderBot {
 	}
 
 	public string ToDBString() {
-		if (!isBuilding) {
-			return string.Empty;
-		}
 		return map + "|" + structureType + "|" + structureLevel + "|" + completeDate.ToString("O", CultureInfo.InvariantCulture);
 	}
 }

@@ -345,7 +345,8 @@ public class CloudServicesManager : MonoBehaviour
         }
         else
         {
-            gameController.DelayCloudSyncGrid();
+            playerGrid = new GridsDynamoDTO { map = GetCurrentMap(), structures = new List<StructureDynamoDTO>() };
+            OnMyGridSyncSuccess(true); // an empty grid; its DelayCloudSyncGrid creates it on the server
         }
     }
 

@@ -41,6 +41,10 @@ public class ProgramSimulationManager : MonoBehaviour {
 		RefreshZbText ();
 	}
 
+	void Update(){
+		RefreshZbText ();
+	}
+
 	EnemyLoadPanel[] LoadPanels(){
 		return new EnemyLoadPanel[]{ gruntEnemyLoadPanel, centurionEnemyLoadPanel, crawlerEnemyLoadPanel, hatcherEnemyLoadPanel };
 	}

@@ -177,6 +177,9 @@ public class UIController : MonoBehaviour {
 	public void SetDefenseBadge(int newDefenses){
 		defenseBadgeText.text = newDefenses.ToString();
 		defenseBadgeText.transform.parent.gameObject.SetActive(newDefenses > 0);
+		if(newDefenses > 0 && gameController.cloudServices.AlreadyCompletedDialog("level01") && !gameController.cloudServices.AlreadyCompletedDialog("FirstDefense")){
+			tutorialManager.InitTutorial("FirstDefense", "00");
+		}
 	}
 
 	public void SetupGridUI(string level){
@@ -211,7 +214,6 @@ public class UIController : MonoBehaviour {
 			}
 		}
 		RefreshEnemySpawnButtonsStatus(null);
-		programSimulationManager.RefreshZbText();
 	}
 
 	public void RefreshEnemySpawnButtonsStatus(string enemyType){

@@ -41,7 +41,7 @@ public class WorldMapManager : MonoBehaviour {
 	}
 
 	public void SetUnlocked(){
-		if(worldMapButtons == null){
+		if(worldMapButtons == null || worldMapButtons.Count == 0){
 			worldMapButtons = new Dictionary<string, StructurePanelButtonManager> ();
 			for(int i = 0; i < mapButtons.Length; i++){
 				string map = (i + 1).ToString ("00");
