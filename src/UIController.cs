@@ -92,6 +92,9 @@ public class UIController : MonoBehaviour {
 			gameController.enemiesUsedDictionary.Clear();
 			foreach(EnemyOption eo in gameController.enemyOptionManager.dictionary.Values){
 				if(eo.amountLoaded > 0){
+					if(gameController.enemiesUsedDictionary.Count == 0){
+						gameController.SwitchEnemyToSpawn(eo.type); //a drop needs a chosen troop: the first loaded one
+					}
 					gameController.enemiesUsedDictionary[eo.type] = new EnemiesUsedDTO{ type = eo.type, level = eo.level, numLoaded = eo.amountLoaded };
 				}
 			}
