@@ -92,11 +92,12 @@ public class UIController : MonoBehaviour {
 			gameController.enemiesUsedDictionary.Clear();
 			foreach(EnemyOption eo in gameController.enemyOptionManager.dictionary.Values){
 				if(eo.amountLoaded > 0){
-					if(gameController.enemiesUsedDictionary.Count == 0){
-						gameController.SwitchEnemyToSpawn(eo.type); //a drop needs a chosen troop: the first loaded one
-					}
 					gameController.enemiesUsedDictionary[eo.type] = new EnemiesUsedDTO{ type = eo.type, level = eo.level, numLoaded = eo.amountLoaded };
 				}
+			}
+			foreach(string type in gameController.enemiesUsedDictionary.Keys){
+				gameController.SwitchEnemyToSpawn(type); //a drop needs a chosen troop: the first loaded one
+				break;
 			}
 		}
 	}

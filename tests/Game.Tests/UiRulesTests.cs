@@ -92,6 +92,7 @@ public class UiRulesTests
 		string t = DateTime.UtcNow.ToString("O");
 		cloud.gridDataSet.UpdateLocalDataFromJsonString("{\"alias\":\"Attacker\",\"grunt\":\"1|0|" + t + "|3\",\"hatcher\":\"1|0|" + t + "|1\"}");
 		gc.enemyOptionManager = new EnemyOptionManager(cloud.gridDataSet);
+		gc.enemyPrefabDictionary["grunt"] = new GameObject("Grunt");
 
 		var spawnPrefab = new GameObject("Spawn Button", typeof(RectTransform));
 		spawnPrefab.AddComponent<Button>();
