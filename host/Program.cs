@@ -33,7 +33,6 @@ namespace GameHost
 			Console.WriteLine("data folder: " + System.IO.Path.GetFullPath(Engine.DataPath) + "  vision: " + SceneBuilder.VisionUrl);
 			SceneBuilder.Build();
 			Engine.Frame();
-			Engine.Pause(false); // as a mobile player does once the app has started
 			Run(3f);
 			string last = Screen.Show();
 			Console.WriteLine(last);

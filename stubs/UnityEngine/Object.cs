@@ -177,7 +177,7 @@ namespace UnityEngine
 		internal void Wake()
 		{
 			if (Engine.Deferring && go != null) { if (!Engine.deferred.Contains(this)) Engine.deferred.Add(this); return; }
-			if (!awoken) { awoken = true; Engine.Message(this, "Awake"); }
+			if (!awoken) { awoken = true; Engine.Message(this, "Awake"); Engine.Message(this, "OnApplicationPause", false); } // Unity calls it after Awake as an object starts
 			if (enabledRaw && !onEnabled && !destroyed && go.activeInHierarchy) { onEnabled = true; Engine.Message(this, "OnEnable"); }
 		}
 		internal void Sleep()

@@ -76,7 +76,7 @@ public class AccountJobTests : IDisposable
 	{
 		Start("a"); Register("a@x.com", "secret1");
 		string alias = Info("a@x.com")["alias"].ToString();
-		var gc = Start("b");
+		var gc = Start("b", "device-B");
 		Assert.NotEqual(alias, gc.cloudServices.GetAlias());
 		Login("a@x.com", "wrong");
 		Assert.Equal("Invalid email or password", gc.uiController.loginPanelManager.errorText.text);
@@ -114,11 +114,12 @@ public class AccountJobTests : IDisposable
 	public void LogOutWipesTheDataAndAnotherDeviceIsRefused()
 	{
 		var gc = Start("a"); Register("a@x.com", "secret1");
-		string alias = gc.cloudServices.GetAlias();
+		gc.AdjustSparqs(100, true);
 		Cmd("click Settings Button"); Cmd("click Log Out Button"); Cmd("click Modal Panel/Button2"); Program.Run(1f);
 		Assert.False(gc.cloudServices.isLoggedIn);
 		Assert.Null(gc.cloudServices.gridDataSet.Get("loginEmail"));
-		Assert.NotEqual(alias, gc.cloudServices.GetAlias());
+		Assert.Equal(0, gc.sparqs);
+		Assert.Equal("00", gc.uiController.tutorialManager.currentStep);
 
 		gc = Start("b"); Register("b@x.com", "pw");
 		Start("c", "device-B"); Login("b@x.com", "pw"); // the account now lives on device B

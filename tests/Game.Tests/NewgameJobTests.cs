@@ -29,7 +29,6 @@ public class NewgameJobTests : IDisposable
 		Engine.DataPath = Path.Combine(dir, "player");
 		GameServer.Backend.path = Path.Combine(dir, "server");
 		SceneBuilder.Build();
-		Engine.Pause(false);
 		Program.Run(3f);
 		gc = UnityEngine.Object.FindObjectOfType<GameController>();
 	}
