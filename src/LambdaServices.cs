@@ -37,7 +37,7 @@ public class LambdaServices : MonoBehaviour {
 			return _lambdaClient;
 		}
 	}
-	private static string JsonEscape(string value) {
+	internal static string JsonEscape(string value) {
 		if (string.IsNullOrEmpty(value)) { return string.Empty; }
 		StringBuilder sb = new StringBuilder(value.Length);
 		foreach (char c in value) {

@@ -127,27 +127,7 @@ public static class Utils {
 	}
 
 	static string Quote(string s, bool escape) {
-		if (!escape) {
-			return "\"" + s + "\"";
-		}
-		StringBuilder sb = new StringBuilder("\"");
-		foreach (char c in s) {
-			switch (c) {
-			case '"': sb.Append("\\\""); break;
-			case '\\': sb.Append("\\\\"); break;
-			case '\n': sb.Append("\\n"); break;
-			case '\r': sb.Append("\\r"); break;
-			case '\t': sb.Append("\\t"); break;
-			default:
-				if (c < ' ') {
-					sb.Append("\\u").Append(((int)c).ToString("x4"));
-				} else {
-					sb.Append(c);
-				}
-				break;
-			}
-		}
-		return sb.Append('"').ToString();
+		return "\"" + (escape ? LambdaServices.JsonEscape(s) : s) + "\"";
 	}
 
 	/// <summary>
