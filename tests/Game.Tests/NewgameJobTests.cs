@@ -280,6 +280,7 @@ public class NewgameJobTests : IDisposable
 		gc = UnityEngine.Object.FindObjectOfType<GameController>();
 		Assert.StartsWith("Fantastic you're conscious!", Dialog);
 
+		File.Delete(Path.Combine(dir, "server", "grids.json")); // a new id made in the same second as the old one finds no grid either
 		Saved(d => d.Put("level01", "complete")); // a finished map whose grid is missing: GL004
 		Assert.Contains("Error Code: GL004", ui.modalPanelGenerator.modalPanel.questionText.text);
 	}
