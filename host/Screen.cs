@@ -44,6 +44,7 @@ namespace GameHost
 				o.Add("HUD: energy " + gc.energy.ToString("F0") + (gc.purgo != null ? "/" + gc.purgo.energyStorage.ToString("F0") : "") +
 					"  credits " + gc.credits + "  SPARQs " + gc.sparqs + "  map " + (gc.map != null ? gc.map.level : "") +
 					(gc.microGrids != null ? "  networks " + gc.microGrids.Count : "") + (gc.simulationMode ? "  SIMULATION" : ""));
+			if (Application.OpenedUrls.Count > 0) o.Add("Opened URL: " + Application.OpenedUrls[Application.OpenedUrls.Count - 1]);
 			var special = new List<Transform>();
 			if (ui != null)
 			{
