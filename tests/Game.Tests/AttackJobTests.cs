@@ -7,28 +7,12 @@ using GameHost;
 using UnityEngine;
 using Xunit;
 
-public class AttackJobTests : IDisposable
+public class AttackJobTests : SceneTests
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "attack-" + Guid.NewGuid().ToString("N"));
-	GameController gc;
-	UIController ui => gc.uiController;
-
-	public void Dispose()
+	public override void Dispose()
 	{
-		Engine.Reset();
-		GameServer.Backend.path = null;
+		base.Dispose();
 		Everyplay.UserClosesSharingModal = false;
-		try { Directory.Delete(dir, true); } catch (IOException) { }
-	}
-
-	void Start()
-	{
-		Engine.Reset();
-		Engine.DataPath = Path.Combine(dir, "player");
-		GameServer.Backend.path = Path.Combine(dir, "server");
-		SceneBuilder.Build();
-		Program.Run(3f);
-		gc = UnityEngine.Object.FindObjectOfType<GameController>();
 	}
 
 	// A player who is past tutorial 01 comes back (own grid on the server).
@@ -58,7 +42,6 @@ public class AttackJobTests : IDisposable
 		GameServer.Backend.Invoke("syncGrid", "{\"isSimulationGrid\":false," + g.GetJsonString().Remove(0, 1));
 	}
 
-	string ServerFile(string name) => File.ReadAllText(Path.Combine(dir, "server", name));
 	string ServerGrid(string id) => ThirdParty.Json.LitJson.JsonMapper.ToObject(ServerFile("grids.json"))[id].ToJson();
 
 	// Queues the enemies in the program-simulation panel, then lets their load time pass.

@@ -7,31 +7,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class NewgameJobTests : IDisposable
+public class NewgameJobTests : SceneTests
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "newgame-" + Guid.NewGuid().ToString("N"));
-	GameController gc;
-	UIController ui => gc.uiController;
 	TutorialManager tm => ui.tutorialManager;
 	GridDataSet ds => gc.cloudServices.gridDataSet;
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		GameServer.Backend.path = null;
-		try { Directory.Delete(dir, true); } catch (IOException) { }
-	}
-
-	// The app starts as the host starts it.
-	void Start()
-	{
-		Engine.Reset();
-		Engine.DataPath = Path.Combine(dir, "player");
-		GameServer.Backend.path = Path.Combine(dir, "server");
-		SceneBuilder.Build();
-		Program.Run(3f);
-		gc = UnityEngine.Object.FindObjectOfType<GameController>();
-	}
 
 	// A player with saved data (and, when given, an own grid of map 01 on the server) starts the app again.
 	void Saved(Action<GridDataSet> data, params StructureDynamoDTO[] grid)
@@ -64,7 +43,6 @@ public class NewgameJobTests : IDisposable
 	string Tip => ui.toolTipPanel.activeInHierarchy ? ui.toolTipText.text : null;
 	void Touch(GameObject g) { var p = Camera.main.WorldToScreenPoint(g.transform.position); C("touch " + p.x + " " + p.y); }
 	GameObject Structure(string type) => gc.allStructures.First(s => s.GetComponent<StructureClass>().structureType == type);
-	string ServerFile(string name) => File.ReadAllText(Path.Combine(dir, "server", name));
 
 	[Fact]
 	public void NewGamePlaysTutorial01StepByStepAndResumesAtTheSavedStep()

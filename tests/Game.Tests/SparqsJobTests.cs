@@ -9,34 +9,24 @@ using UnityEngine.Purchasing;
 using VoxelBusters.NativePlugins;
 using Xunit;
 
-public class SparqsJobTests : IDisposable
+public class SparqsJobTests : SceneTests
 {
 	static readonly IStore unpaid = StandardPurchasingModule.store;
-	readonly string dir = Path.Combine(Path.GetTempPath(), "sparqs-" + Guid.NewGuid().ToString("N"));
-	GameController gc;
-	UIController ui => gc.uiController;
 	MoreSparqsManager msm => ui.moreSparqsManager;
 	GridDataSet ds => gc.cloudServices.gridDataSet;
 
-	public void Dispose()
+	public override void Dispose()
 	{
-		Engine.Reset();
-		GameServer.Backend.path = null;
+		base.Dispose();
 		NPBinding.CameraImage = null;
 		NPBinding.UserCancelsPick = false;
 		StandardPurchasingModule.store = unpaid;
-		try { Directory.Delete(dir, true); } catch (IOException) { }
 	}
 
-	void Start()
+	protected override void Start()
 	{
-		Engine.Reset();
-		Engine.DataPath = Path.Combine(dir, "player");
-		GameServer.Backend.path = Path.Combine(dir, "server");
 		SceneBuilder.VisionUrl = GameStubs.GoogleVisionStandIn.Start();
-		SceneBuilder.Build();
-		Program.Run(3f);
-		gc = UnityEngine.Object.FindObjectOfType<GameController>();
+		base.Start();
 	}
 
 	// A player past tutorial 01 comes back; with an email, logged in to an account that has bob@x.com as frenemy.
