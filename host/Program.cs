@@ -80,7 +80,7 @@ namespace GameHost
 					var b = Find<Button>(rest(1), out string why);
 					if (b == null) return why;
 					if (!b.IsInteractable()) return "button " + Screen.PathOf(b.transform) + " is not interactable";
-					b.Press(); Run(0.3f); return "clicked " + Screen.PathOf(b.transform);
+					Touches.OnUi(() => b.Press()); Run(0.3f); return "clicked " + Screen.PathOf(b.transform);
 				}
 				case "type":
 				{
@@ -123,6 +123,13 @@ namespace GameHost
 		{
 			static void Frame(params Touch[] t) { Input.SetTouches(t); Engine.Frame(); }
 			public static void Tap(Vector2 p) { Frame(new Touch(0, p, TouchPhase.Began)); Frame(new Touch(0, p, TouchPhase.Ended)); }
+			// A finger on a button: the game sees a touch over the UI, and the button fires when the finger lifts.
+			public static void OnUi(Action press)
+			{
+				UnityEngine.EventSystems.EventSystem.pointersOverGameObject.Add(0);
+				try { Frame(new Touch(0, Vector2.zero, TouchPhase.Began)); Input.SetTouches(new Touch(0, Vector2.zero, TouchPhase.Ended)); press(); Engine.Frame(); }
+				finally { UnityEngine.EventSystems.EventSystem.pointersOverGameObject.Remove(0); }
+			}
 			public static void Drag(Vector2 a, Vector2 b, int steps)
 			{
 				Frame(new Touch(0, a, TouchPhase.Began));
