@@ -82,7 +82,7 @@ namespace GameHost
 			gc.simulateUI = ui.simulateUIManager.gameObject;
 			gc.canvas = canvas.GetComponent<Canvas>();
 			foreach (var r in Roots.ToList()) foreach (var c in r.GetComponentsInChildren<MonoBehaviour>(true).ToList()) WireAll(c);
-			foreach (var v in made.OfType<GoogleVisionApiManager>()) if (VisionUrl != null) { v.url = VisionUrl; v.apiKey = "stand-in"; }
+			foreach (var v in made.OfType<GoogleVisionApiManager>()) { v.url = VisionUrl ??= GameStubs.GoogleVisionStandIn.Start(); v.apiKey = "stand-in"; } // no call leaves this machine
 			ui.frenemyPanelManager.frenemyDictionary = null; // Unity serializes no Dictionary: null until the frenemies are first loaded (MoreSparqsManager.LoadFrenemies)
 			Bind(ui, cs, gc, map);
 			foreach (var name in new[] { "dialogPanel", "toolTipPanel", "dragHud", "endSimulationManager", "simulateUIManager", "programSimulationManager", "worldMapManager",
