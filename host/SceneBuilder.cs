@@ -478,6 +478,7 @@ namespace GameHost
 			}
 			foreach (var c in Fields(typeof(StructureInfoPanelManager)).Where(f => f.Name.EndsWith("SPBM")).Select(f => (Component)f.GetValue(sip)).Append(sip.buildButton)) c.transform.SetParent(sip.buildPanel.transform, false);
 			UnityEditor.Events.UnityEventTools.AddBoolPersistentListener(sip.buildButton.onClick, sip.gameObject.SetActive, false);
+			UnityEditor.Events.UnityEventTools.AddBoolPersistentListener(sip.structureUpgradeButton.onClick, sip.gameObject.SetActive, false);
 			foreach (var star in new[] { ui.mapUIManager.networkStarManager, ui.mapUIManager.cleanAirStarManager, ui.mapUIManager.energyStarManager }) star.button.name = star.name;
 			foreach (var sup in new[] { sip.sup1, sip.sup2, sip.sup3A, sip.sup3B }) Add<Text>(sup.lockPanel.transform, "Lock").text = "LOCKED";
 			var upgrades = Make(ui.novisShopManager.transform, "Upgrades").transform;

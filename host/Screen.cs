@@ -45,6 +45,7 @@ namespace GameHost
 					"  credits " + gc.credits + "  SPARQs " + gc.sparqs + "  map " + (gc.map != null ? gc.map.level : "") +
 					(gc.microGrids != null ? "  networks " + gc.microGrids.Count : "") + (gc.simulationMode ? "  SIMULATION" : ""));
 			if (Application.OpenedUrls.Count > 0) o.Add("Opened URL: " + Application.OpenedUrls[Application.OpenedUrls.Count - 1]);
+			if (Everyplay.PlayedUrls.Count > 0) o.Add("Played replay: " + Everyplay.PlayedUrls[Everyplay.PlayedUrls.Count - 1]);
 			var special = new List<Transform>();
 			if (ui != null)
 			{

@@ -34,6 +34,7 @@ public class CloakManager : MonoBehaviour {
 	public void SetCloakedTime(DateTime cloakedUntilUtc){
 		cloakedUntil = resetCloak ? DateTime.UtcNow : cloakedUntilUtc;
 		resetCloak = false;
+		uiController.gameController.DelayCloudSyncGrid ();
 	}
 
 	public void SetCloakedDuration(int hours){

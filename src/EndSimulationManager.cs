@@ -242,7 +242,7 @@ public class EndSimulationManager : MonoBehaviour
 
     void DestroyEnemyUsedPanels()
     {
-        var eups = enemiesUsedGridTransform.gameObject.GetComponentsInChildren<EnemiesUsedPanel>();
+        var eups = enemiesUsedGridTransform.gameObject.GetComponentsInChildren<EnemiesUsedPanel>(true);
         foreach(var eup in eups)
         {
             Destroy(eup.gameObject);

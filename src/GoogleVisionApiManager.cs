@@ -316,9 +316,9 @@ public class GoogleVisionApiManager : MonoBehaviour
 		}
 		else
 		{
-			// Without a camera, callbackOnCompletion is never invoked, and only the caption shows
-			// the outcome.
+			// Without a camera, the caption shows the outcome and callbackOnCompletion gets a failed pick.
 			captionText.text = "Camera Not Supported";
+			callbackOnCompletion(ePickImageFinishReason.FAILED, null);
 		}
 	}
 

@@ -46,11 +46,13 @@ public class SettingsPanelManager : MonoBehaviour {
 		return uiController.gameController.cloudServices;
 	}
 
-	//applies the stored settings; shows the panel when asked (awake either way, so its buttons work)
+	//shows the live settings (the stored bloom on the load); shows the panel when asked (awake either way, so its buttons work)
 	public void Init(bool show){
 		gameObject.SetActive (true);
 		settingToggles = true;
-		neonToggle.isOn = CloudServices ().gridDataSet.Get ("bloom") != "false";
+		if(!show){
+			neonToggle.isOn = CloudServices ().gridDataSet.Get ("bloom") != "false";
+		}
 		soundToggle.isOn = AudioManager.instance.soundFx;
 		musicToggle.isOn = AudioManager.instance.music;
 		notificationsToggle.isOn = uiController.gameController.notificationManager.allowNotifications;

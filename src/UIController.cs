@@ -271,9 +271,9 @@ public class UIController : MonoBehaviour {
 			timestamp = DateTime.UtcNow,
 			enemiesUsed = cloud.EnemiesToDTO()
 		};
-		gameController.lastSimulationId = sr.sim_id;
 		endSimulationManager.ShowEndSimulation(sr);
 		if(gameController.simulationUnderway){
+			gameController.lastSimulationId = sr.sim_id;
 			gameController.simulationUnderway = false;
 			EveryplayManager.instance.StopRecoding();
 			gameController.AdjustEnergy(sr.energy_collected);

@@ -60,7 +60,6 @@ public class WorldMapManager : MonoBehaviour {
 			kvp.Value.SetSelected (kvp.Key == map);
 		}
 		mapInfoText.text = "MAP " + map + "\n" + uiController.gameController.map.mapOptionDictionary [map].levelName.ToUpper ();
-		loadMapButton.gameObject.SetActive (map != uiController.gameController.cloudServices.GetCurrentMap ());
 		AudioManager.instance.PlayButtonClickGame ();
 	}
 

@@ -193,6 +193,8 @@ public class AccountJobTests : IDisposable
 		var gc = Start("a"); Register("a@x.com", "pw");
 		Cmd("click Settings Button");
 		foreach (var t in new[] { "Neon", "Sound", "Music", "Notifications" }) Assert.EndsWith(" is off", Cmd("toggle " + t + " Toggle"));
+		Cmd("click Settings Panel/Close Button"); Cmd("click Settings Button"); // reopened before the sync
+		Assert.False(gc.uiController.settingsPanelManager.neonToggle.isOn);
 		Cmd("type Settings Panel/Alias Input Zed"); Program.Run(4f);
 		var info = Info("a@x.com");
 		Assert.Equal("Zed", (string)info["alias"]);

@@ -200,6 +200,7 @@ public class AttackJobTests : SceneTests
 		Assert.Equal(credits + gc.creditsEarned, gc.credits);
 
 		var sims = ServerFile("dynamodb/Simulations.json");
+		Assert.Matches("^" + gc.cloudServices.hashId + "01[0-9]{10}$", gc.lastSimulationId);
 		Assert.Contains(gc.lastSimulationId, sims);
 		Assert.Contains("oppA01", sims);
 		var grid = ThirdParty.Json.LitJson.JsonMapper.ToObject(ServerFile("grids.json"))["oppA01"];
@@ -215,6 +216,13 @@ public class AttackJobTests : SceneTests
 		Assert.False(gc.simulationMode);
 		Assert.True(ui.buildUI.activeSelf);
 		Assert.Equal("false", gc.cloudServices.canViewReplays);
+
+		string sent = gc.lastSimulationId; // the defender is cloaked now: no grid, results of nothing
+		C("click Simulate Button"); C("click Start Simulation Button");
+		Program.Run(1f);
+		Assert.True(ui.endSimulationManager.gameObject.activeSelf);
+		Assert.Empty(ui.endSimulationManager.enemiesUsedGridTransform.GetComponentsInChildren<EnemiesUsedPanel>());
+		Assert.Equal(sent, gc.lastSimulationId);
 	}
 
 	[Fact]
@@ -322,7 +330,7 @@ public class AttackJobTests : SceneTests
 		var log = ui.systemLogsPanel.scrollPanelTransform.GetComponentInChildren<LogPanel>();
 		log.replayButton.onClick.Invoke();
 		Program.Run(0.5f);
-		Assert.Equal("https://api.everyplay.com/videos/" + video, Everyplay.PlayedUrls.Last());
+		Assert.Contains("Played replay: https://api.everyplay.com/videos/" + video + "\n", GameHost.Screen.Show());
 		log.InitLogPanel(new SimulationResultDTO { sim_id = "x01" + "1234567890", replay_link = "null", timestamp = DateTime.UtcNow }, true);
 		Assert.False(log.replayButton.gameObject.activeSelf);
 		log.noReplayText.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();

@@ -175,6 +175,7 @@ public class BuildingJobTests : IDisposable
 			Assert.StartsWith("clicked", Do("click Structure Upgrade Button"));
 			Assert.Equal(level, s.upgradingTo);
 			Assert.Equal(energy - gc.structureUpgradeManger.dictionary["windTurbine" + level].cost, gc.energy);
+			Assert.False(sip.gameObject.activeSelf); // the panel closes: no second purchase
 			Elapse(s);
 			Program.Run(0.2f);
 			Assert.Equal(level, s.structureLevel);

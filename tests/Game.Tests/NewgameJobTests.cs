@@ -87,6 +87,8 @@ public class NewgameJobTests : SceneTests
 		Assert.StartsWith("Great! Now brace yourself", Dialog);
 		Next(11);
 		Assert.Equal("complete", ds.Get("level01"));
+		Program.Run(3.5f); // the cloak is saved with the grid
+		Assert.Contains("\"cloaked_until\":\"" + ui.cloakManager.cloakedUntil.ToString("yyyy-MM-ddTHH:mm"), ServerFile("grids.json"));
 		Assert.StartsWith("Tap the left star", Tip);
 		Assert.StartsWith("Not logged in!", ui.modalPanelGenerator.modalPanel.questionText.text);
 		C("click Modal Panel/Button1");
@@ -165,6 +167,13 @@ public class NewgameJobTests : SceneTests
 		gc.UnlockNextLevel(); // map 01 done: map 02's tutorial
 		Assert.Equal("02", gc.cloudServices.GetUnlockedMap());
 		Assert.StartsWith("Excellent! Map 01 complete!", Dialog);
+
+		Start(); // quit during it: map 02's tutorial starts over on map 02 and its last tip can be done there
+		foreach (var b in new[] { "World Map Button", "Map 02 Button", "Load Map Button" }) C("click " + b);
+		Program.Run(1f);
+		AllDialogs();
+		foreach (var b in new[] { "World Map Button", "Map 02 Button", "Load Map Button" }) Assert.StartsWith("clicked", C("click " + b));
+		Assert.Equal("02", ds.Get("level02"));
 	}
 
 	[Fact]

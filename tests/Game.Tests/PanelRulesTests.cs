@@ -20,6 +20,10 @@ public class PanelRulesTests
 		var cloak = go.AddComponent<CloakManager>();
 		cloak.cloakText = Make<Text>("Cloak Text");
 		cloak.button = Make<Button>("Cloak Button");
+		var gcObject = new GameObject("GameController");
+		gcObject.SetActive(false);
+		cloak.uiController = Make<UIController>("UI");
+		cloak.uiController.gameController = gcObject.AddComponent<GameController>();
 		go.SetActive(true);
 
 		cloak.SetCloakedDuration(6);

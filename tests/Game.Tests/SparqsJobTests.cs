@@ -116,6 +116,9 @@ public class SparqsJobTests : SceneTests
 	{
 		Veteran();
 		Open("solarOrWindPhoto");
+		C("click Option Action Button"); // no camera: a failed pick frees the panel
+		Assert.False(LoadingPanelManager.instance.gameObject.activeSelf);
+		Assert.True(msm.optionActionButton.IsInteractable());
 		Photo("cat, grass");
 		Assert.StartsWith("Scan does not match", ModalText);
 		C("click Modal Panel/Button1");

@@ -145,9 +145,7 @@ public class UiRulesTests
 		ui.ShowSimulationCompleteDialog();
 		Assert.Equal(1, ended);
 
-		string id = gc.lastSimulationId;
-		Assert.Matches("^abc12303[0-9]{10}$", id);
-		Assert.Equal("03", id.Substring(id.Length - 12, 2));
+		Assert.Empty(gc.lastSimulationId); // no attack underway: nothing sent
 		Engine.Run(4f);
 		Assert.Equal("50%", end.destroyedText.text);
 		Assert.Equal("120", end.energyText.text);
