@@ -169,10 +169,11 @@ public class NewgameJobTests : SceneTests
 		Assert.StartsWith("Excellent! Map 01 complete!", Dialog);
 
 		Start(); // quit during it: map 02's tutorial starts over on map 02 and its last tip can be done there
-		foreach (var b in new[] { "World Map Button", "Map 02 Button", "Load Map Button" }) C("click " + b);
+		var travel = new[] { "World Map Button", "Map 02 Button", "Load Map Button" };
+		foreach (var b in travel) C("click " + b);
 		Program.Run(1f);
 		AllDialogs();
-		foreach (var b in new[] { "World Map Button", "Map 02 Button", "Load Map Button" }) Assert.StartsWith("clicked", C("click " + b));
+		foreach (var b in travel) Assert.StartsWith("clicked", C("click " + b));
 		Assert.Equal("02", ds.Get("level02"));
 	}
 
