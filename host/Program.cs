@@ -71,7 +71,7 @@ namespace GameHost
 			switch (a[0])
 			{
 				case "help":
-					return "touch X Y | drag X1 Y1 X2 Y2 [steps] | pinch X Y FROM TO | click PATH | type PATH TEXT | toggle PATH | select PATH N | wait N | pause [N] | resume | show | buttons | quit";
+					return "touch X Y | drag X1 Y1 X2 Y2 [steps] | pinch X Y FROM TO | click PATH [#N] | type PATH TEXT | toggle PATH | select PATH N | wait N | pause [N] | resume | show | buttons | quit";
 				case "touch": Touches.Tap(P(a[1], a[2])); Run(0.2f); return null;
 				case "drag": Touches.Drag(P(a[1], a[2]), P(a[3], a[4]), a.Length > 5 ? int.Parse(a[5]) : 10); Run(0.2f); return null;
 				case "pinch": Touches.Pinch(P(a[1], a[2]), F(a[3]), F(a[4])); Run(0.2f); return null;
@@ -165,10 +165,12 @@ namespace GameHost
 			where f.FieldType == typeof(DateTime) && m.GetType().GetMethod("OnApplicationPause", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null
 			select (m, f);
 
-		// A component found by its object path: the whole path or its end ("Build Button", "HUD/Build Button").
+		// A component found by its object path: the whole path or its end ("Build Button", "HUD/Build Button"), or its label; "#N" at the end takes the Nth match.
 		public static T Find<T>(string path, out string why) where T : Component
 		{
 			path = path.Trim().Trim('"');
+			int nth = 0, at = path.LastIndexOf(" #");
+			if (at > 0 && int.TryParse(path[(at + 2)..], out nth)) path = path[..at].TrimEnd(); else nth = 0;
 			var all = Screen.All().Select(t => t.GetComponent<T>()).Where(c => c != null).ToList();
 			var hits = all.Where(c => Screen.PathOf(c.transform) == path).ToList();
 			if (hits.Count == 0) hits = all.Where(c => ("/" + Screen.PathOf(c.transform)).EndsWith("/" + path)).ToList();
@@ -176,7 +178,9 @@ namespace GameHost
 				if (hits.Count == 0) hits = all.Where(c => Screen.Visible(c.transform) && c.GetComponentInChildren<Text>() is Text t && Screen.Plain(t.text).Equals(path, cmp)).ToList();
 			var live = hits.Where(c => c.gameObject.activeInHierarchy).ToList();
 			why = hits.Count == 0 ? "no " + typeof(T).Name + " at " + path : live.Count == 0 ? typeof(T).Name + " " + Screen.PathOf(hits[0].transform) + " is inactive" : null;
-			if (live.Count > 1) { why = "ambiguous: " + string.Join(", ", live.Select(c => Screen.PathOf(c.transform))); return null; }
+			var listed = live.Where(c => Screen.Visible(c.transform) && !(c is Selectable s && !s.IsInteractable())).ToList(); // as `buttons` lists them
+			if (nth > 0) { if (why == null && nth > listed.Count) why = "only " + listed.Count + " visible, interactable " + typeof(T).Name + " at " + path; return listed.ElementAtOrDefault(nth - 1); }
+			if (live.Count > 1) { why = "ambiguous: " + string.Join(", ", live.Select(c => Screen.PathOf(c.transform))) + "; add #N for the Nth (#1 to #" + listed.Count + ", in the order `buttons` lists them)"; return null; }
 			return live.FirstOrDefault();
 		}
 	}

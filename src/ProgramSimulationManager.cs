@@ -78,6 +78,15 @@ public class ProgramSimulationManager : MonoBehaviour {
 	public void StartSimulation(){
 		AudioManager.instance.PlaySimulateButtonPress ();
 		gameObject.SetActive (false);
+		//the player's structures are still on the map: save what is pending now, not during the attack
+		GameController gameController = uiController.gameController;
+		if (gameController.IsInvoking ("CloudSyncAll")) {
+			gameController.CloudSyncAll ();
+		} else if (gameController.IsInvoking ("CloudSyncGrid")) {
+			gameController.CloudSyncGrid ();
+		}
+		gameController.ClearCloudSyncAllDelay ();
+		gameController.ClearCloudSyncGridDelay ();
 		uiController.gameController.SetupSimulation ();
 		uiController.gameController.simulationStartedEvent.Invoke (0);
 	}

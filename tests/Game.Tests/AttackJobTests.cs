@@ -108,6 +108,7 @@ public class AttackJobTests : SceneTests
 		for (int i = 0; i < 3; i++) C("click Dialog Panel Button");
 		C("click Load Panel grunt/Load Button");
 		C("click Dialog Panel Button"); C("click Dialog Panel Button");
+		Assert.True(gc.IsInvoking("CloudSyncGrid")); // the tutorial's cloak asked for a save
 		Assert.Equal("clicked Canvas/Program Simulation/Start Simulation Button", C("click Start Simulation Button"));
 		Program.Run(1f);
 		Assert.True(gc.simulationMode);
@@ -117,6 +118,8 @@ public class AttackJobTests : SceneTests
 		Drop("grunt", 200, 540);
 		Assert.True(gc.simulationUnderway);
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<EnemyClass>());
+		Program.Run(4f);
+		Assert.Contains("\"structures\":[]", ServerGrid(gc.cloudServices.hashId + "01")); // saved before the attack, not the tutorial grid
 	}
 
 	[Fact]
@@ -166,11 +169,20 @@ public class AttackJobTests : SceneTests
 	public void NoOpponentEndsWithATooltipAndAnEmptyIdListFallsBackToSetup()
 	{
 		Veteran();
+		Opponent(gc.cloudServices.hashId + "01", 1000, S("solarTurret", 0, 2)); // the player's own grid
+		Start();
+		var from = Camera.main.WorldToScreenPoint(new Vector3(0, 0, 2)); var to = Camera.main.WorldToScreenPoint(new Vector3(2.6f, 0, 1.1f));
+		C("touch " + from.x + " " + from.y); C("drag " + from.x + " " + from.y + " " + to.x + " " + to.y); // moved: a save in 3 s
 		Load("grunt");
 		C("click Start Simulation Button");
 		Program.Run(1f);
 		Assert.True(ui.toolTipText.text.Contains("weren't able to generate a grid"), GameHost.Screen.Show());
 		Assert.True(ui.endSimulationManager.gameObject.activeSelf);
+		Program.Run(3f);
+		Assert.Contains("\"x_position\":2", ServerGrid(gc.cloudServices.hashId + "01"));
+		C("click End Simulation/Ok Button"); C("click Modal Panel/Button1");
+		Program.Run(1f);
+		Assert.Equal(new Vector3(2, Utils.STRUCTURE_Y_POSITION, 2), gc.allStructures.Single().transform.position); // the move kept
 		Opponent("oppA01", 1000, S("connector", 0, 0));
 		gc.potentialSimulationGridIds.Clear();
 		gc.cloudServices.LoadNextSimGrid();
@@ -277,11 +289,12 @@ public class AttackJobTests : SceneTests
 		int now = Utils.GetSecondsSinceEpoch(DateTime.UtcNow);
 		SimulationResultDTO R(string att, string def, int ago, string name) => new SimulationResultDTO {
 			sim_id = att + "01" + (now - ago).ToString("D10"), epoc_time = now - ago, simulating_user_id = att, simulating_user_name = name, defending_user_id = def,
-			defending_user_name = name, percent_grid_destroyed = 40, energy_collected = 100, credits_earned = 5, replay_link = "null", timestamp = DateTime.UtcNow.AddSeconds(-ago),
+			defending_user_name = name, percent_grid_destroyed = 40, energy_collected = 100, credits_earned = 5, replay_link = ago.ToString(), timestamp = DateTime.UtcNow.AddSeconds(-ago),
 			enemiesUsed = new List<EnemiesUsedDTO> { new EnemiesUsedDTO { type = "grunt", level = 1, numLoaded = 3, numDestroyed = 2 } } };
 		cs.CloudSyncSimulationResult(R("x", me + "01", 300, "Old foe"));
 		cs.CloudSyncSimulationResult(R("y", me + "01", 100, "New foe"));
 		cs.CloudSyncSimulationResult(R(me, "z01", 200, "Victim"));
+		cs.CloudSyncSimulationResult(R(me, "w01", 250, "Prey"));
 		Program.Run(0.5f);
 		cs.UpdateSimulationDefenseBadgeCount();
 		Program.Run(0.5f);
@@ -295,7 +308,10 @@ public class AttackJobTests : SceneTests
 		Assert.False(ui.defenseBadgeText.transform.parent.gameObject.activeSelf);
 		C("click System Logs Panel/Simulations Tab");
 		Program.Run(0.5f);
-		Assert.Equal(new[] { "Victim" }, ui.systemLogsPanel.scrollPanelTransform.GetComponentsInChildren<LogPanel>().Select(l => l.aliasText.text));
+		Assert.Equal(new[] { "Victim", "Prey" }, ui.systemLogsPanel.scrollPanelTransform.GetComponentsInChildren<LogPanel>().Select(l => l.aliasText.text));
+		Assert.StartsWith("ambiguous", C("click Replay Button"));
+		C("click Replay Button #2"); // the host presses the Nth of equal buttons
+		Assert.Contains("Played replay: https://api.everyplay.com/videos/250\n", GameHost.Screen.Show());
 		cs.UpdateSimulationDefenseBadgeCount();
 		Program.Run(0.5f);
 		Assert.Equal("0", ui.defenseBadgeText.text);
