@@ -170,7 +170,7 @@ namespace GameHost
 		{
 			path = path.Trim().Trim('"');
 			int nth = 0, at = path.LastIndexOf(" #");
-			if (at > 0 && int.TryParse(path[(at + 2)..], out nth)) path = path[..at].TrimEnd(); else nth = 0;
+			if (at > 0 && int.TryParse(path[(at + 2)..], out nth)) path = path[..at].TrimEnd(); // a failed parse leaves nth 0
 			var all = Screen.All().Select(t => t.GetComponent<T>()).Where(c => c != null).ToList();
 			var hits = all.Where(c => Screen.PathOf(c.transform) == path).ToList();
 			if (hits.Count == 0) hits = all.Where(c => ("/" + Screen.PathOf(c.transform)).EndsWith("/" + path)).ToList();
