@@ -520,9 +520,9 @@ public class CloudServicesManager : MonoBehaviour
                             log.enemiesUsed.Add(enemiesUsed);
                         }
                     }
-                    log.energy_collected = item.ContainsKey("energy_collected") ? System.Single.Parse(item["energy_collected"].N) : 0;
+                    log.energy_collected = item.ContainsKey("energy_collected") ? System.Single.Parse(item["energy_collected"].N, System.Globalization.CultureInfo.InvariantCulture) : 0;
                     log.epoc_time = item.ContainsKey("epoc_time") ? System.Int32.Parse(item["epoc_time"].N) : 0;
-                    log.percent_grid_destroyed = item.ContainsKey("percent_grid_destroyed") ? System.Single.Parse(item["percent_grid_destroyed"].N) : 0;
+                    log.percent_grid_destroyed = item.ContainsKey("percent_grid_destroyed") ? System.Single.Parse(item["percent_grid_destroyed"].N, System.Globalization.CultureInfo.InvariantCulture) : 0;
                     log.replay_link = item.ContainsKey("replay_link") ? item["replay_link"].S : string.Empty;
                     log.sim_id = item.ContainsKey("sim_id") ? item["sim_id"].S : string.Empty;
                     log.simulating_user_id = item.ContainsKey("simulating_user_id") ? item["simulating_user_id"].S : string.Empty;

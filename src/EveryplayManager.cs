@@ -160,6 +160,7 @@ public class EveryplayManager : MonoBehaviour
     {
         yield return new WaitForSeconds(time);
         Everyplay.ShowSharingModal();
+        uploadFinished = false;
     }
 
     // Recording and replay controls

@@ -31,7 +31,7 @@ public class GridsDynamoDTO
     public List<StructureDynamoDTO> structures { get; set; } //We don't get these attributes back from the Lambda function when updating locations
 
     /// <summary>
-    /// The int fields are cast to float before being handed to PropToJsonKeyPair. The structures
+    /// The int fields are written as whole numbers. The structures
     /// array is added last, inside the closing brace.
     /// </summary>
     public string GetJsonString() {
@@ -40,10 +40,10 @@ public class GridsDynamoDTO
             Utils.PropToJsonKeyPair("user_name", user_name) +
             Utils.PropToJsonKeyPair("arn_endpoint", arn_endpoint) +
             Utils.PropToJsonKeyPair("map", map) +
-            Utils.PropToJsonKeyPair("under_attack", (float)under_attack) +
-            Utils.PropToJsonKeyPair("under_attack_date", (float)under_attack_date) +
-            Utils.PropToJsonKeyPair("epoc_time", (float)epoc_time) +
-            Utils.PropToJsonKeyPair("cloak_duration", (float)cloak_duration) +
+            Utils.PropToJsonKeyPair("under_attack", under_attack) +
+            Utils.PropToJsonKeyPair("under_attack_date", under_attack_date) +
+            Utils.PropToJsonKeyPair("epoc_time", epoc_time) +
+            Utils.PropToJsonKeyPair("cloak_duration", cloak_duration) +
             Utils.PropToJsonKeyPair("cloaked_until", cloaked_until) +
             Utils.PropToJsonKeyPair("timestamp", timestamp) +
             GetStructuresJsonString() +

@@ -93,7 +93,7 @@ public class LambdaServices : MonoBehaviour {
 		{			
 			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
 			{
-				if ("true" != Encoding.ASCII.GetString(response.Response.Payload.ToArray())) {
+				if ("true" != Encoding.UTF8.GetString(response.Response.Payload.ToArray())) {
 					cloudServices.uiController.modalPanelGenerator.VersionUpdate(true);
 				} else {
 					this.eInfo("Checked Version OK "+DateTime.UtcNow.ToString("O"));
@@ -120,7 +120,7 @@ public class LambdaServices : MonoBehaviour {
 		}, (response) =>
 		{			
 			LoadingPanelManager.instance.Hide();
-			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
+			if (response.Exception == null && response.Response != null && response.Response.Payload != null && !Encoding.UTF8.GetString(response.Response.Payload.ToArray()).Contains("\"errorMessage\""))
 			{
 				this.eInfo("Create Account Complete "+DateTime.UtcNow.ToString("O"));
 				cloudServices.uiController.LaunchToolTip("Account created, check your email to validate!");
@@ -151,7 +151,7 @@ public class LambdaServices : MonoBehaviour {
 		}, (response) =>
 		{			
 			LoadingPanelManager.instance.Hide();
-			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
+			if (response.Exception == null && response.Response != null && response.Response.Payload != null && !Encoding.UTF8.GetString(response.Response.Payload.ToArray()).Contains("\"errorMessage\""))
 			{
 				cloudServices.uiController.LaunchToolTip("Reset instructions sent to "+email);
 				if (cloudServices.uiController.titleLoadingPanel.activeSelf) { cloudServices.uiController.toolTipPanel.gameObject.AddComponent<BringToFront>(); }
@@ -186,7 +186,7 @@ public class LambdaServices : MonoBehaviour {
 			LoadingPanelManager.instance.Hide();
 			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
 			{
-				string responseString = Encoding.ASCII.GetString(response.Response.Payload.ToArray());
+				string responseString = Encoding.UTF8.GetString(response.Response.Payload.ToArray());
 				try {
 					JsonData responseData = JsonMapper.ToObject(responseString);
 					if (responseData["errorMessage"] == null) {
@@ -238,7 +238,7 @@ public class LambdaServices : MonoBehaviour {
 		{			
 			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
 			{
-				string responseString = Encoding.ASCII.GetString(response.Response.Payload.ToArray());
+				string responseString = Encoding.UTF8.GetString(response.Response.Payload.ToArray());
 				try {
 					JsonData responseData = JsonMapper.ToObject(responseString);
 					if (responseData["errorMessage"] == null) {
@@ -259,7 +259,9 @@ public class LambdaServices : MonoBehaviour {
 							cloudServices.uiController.loginPanelManager.errorText.text = responseData["errorMessage"]+"";
 						}
 					}
-				} catch (Exception ex) {}
+				} catch (Exception ex) {
+					cloudServices.uiController.purgoUIManager.SetSyncingStatus("error");
+				}
 			}
 			else
 			{
@@ -283,7 +285,7 @@ public class LambdaServices : MonoBehaviour {
 			LoadingPanelManager.instance.Hide();
 			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
 			{
-				string responseString = Encoding.ASCII.GetString(response.Response.Payload.ToArray());
+				string responseString = Encoding.UTF8.GetString(response.Response.Payload.ToArray());
 				try {
 					JsonData responseData = JsonMapper.ToObject(responseString);
 					if (responseData["errorMessage"] == null) {
@@ -304,7 +306,9 @@ public class LambdaServices : MonoBehaviour {
 					} else {
 						cloudServices.uiController.loginPanelManager.errorText.text = responseData["errorMessage"]+"";
 					}
-				} catch (Exception ex) {}
+				} catch (Exception ex) {
+					cloudServices.uiController.loginPanelManager.errorText.text = "Error changing password. Please try again later.";
+				}
 			}
 			else
 			{
@@ -338,7 +342,7 @@ public class LambdaServices : MonoBehaviour {
 		{			
 			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
 			{
-				string responseString = Encoding.ASCII.GetString(response.Response.Payload.ToArray());
+				string responseString = Encoding.UTF8.GetString(response.Response.Payload.ToArray());
 				if (string.IsNullOrEmpty(responseString) || responseString == "null") { 
 					if (tryCount < 2) { GetPotentialSimulationGrids(map,andLoadNext,++tryCount,successAction,errorAction); cloudServices.gameController.mobileAnalyticsManager.EventErrorOccured("NA","PSG001","JSON string `"+responseString+"` for potential grids list"); } 
 					else { cloudServices.gameController.mobileAnalyticsManager.EventErrorOccured("NA","PSG002","JSON string `"+responseString+"` for potential grids list"); errorAction(); }
@@ -400,7 +404,7 @@ public class LambdaServices : MonoBehaviour {
 		{			
 			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
 			{
-				string responseString = Encoding.ASCII.GetString(response.Response.Payload.ToArray());
+				string responseString = Encoding.UTF8.GetString(response.Response.Payload.ToArray());
 				this.eInfo("GetSimulationGrid Complete "+DateTime.UtcNow.ToString("O"));
 				successAction(responseString);
 			}
@@ -442,7 +446,7 @@ public class LambdaServices : MonoBehaviour {
 		{			
 			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
 			{
-				string responseString = Encoding.ASCII.GetString(response.Response.Payload.ToArray());
+				string responseString = Encoding.UTF8.GetString(response.Response.Payload.ToArray());
 				try {
 					JsonData responseData = JsonMapper.ToObject(responseString);
 					if (responseData["errorMessage"] == null) {
@@ -511,7 +515,7 @@ public class LambdaServices : MonoBehaviour {
 			if (!returnNewQuestion) { return; }
 			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
 			{
-				string responseString = Encoding.ASCII.GetString(response.Response.Payload.ToArray());
+				string responseString = Encoding.UTF8.GetString(response.Response.Payload.ToArray());
 				try {
 					JsonData responseData = JsonMapper.ToObject(responseString);
 					if (responseData["errorMessage"] == null) {
@@ -570,7 +574,7 @@ public class LambdaServices : MonoBehaviour {
 		}, (response) =>
 		{			
 			LoadingPanelManager.instance.Hide();
-			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
+			if (response.Exception == null && response.Response != null && response.Response.Payload != null && !Encoding.UTF8.GetString(response.Response.Payload.ToArray()).Contains("\"errorMessage\""))
 			{
 				this.eInfo("Frenemy Request Sent "+DateTime.UtcNow.ToString("O"));
 				cloudServices.uiController.frenemyPanelManager.emailInputField.text = string.Empty;
@@ -594,7 +598,7 @@ public class LambdaServices : MonoBehaviour {
 		}, (response) =>
 		{			
 			LoadingPanelManager.instance.Hide();
-			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
+			if (response.Exception == null && response.Response != null && response.Response.Payload != null && !Encoding.UTF8.GetString(response.Response.Payload.ToArray()).Contains("\"errorMessage\""))
 			{
 				this.eInfo("Frenemy Request Accepted "+DateTime.UtcNow.ToString("O"));
 				cloudServices.uiController.frenemyPanelManager.InitPanel();
@@ -619,7 +623,7 @@ public class LambdaServices : MonoBehaviour {
 			LoadingPanelManager.instance.Hide();
 			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
 			{
-				string responseString = Encoding.ASCII.GetString(response.Response.Payload.ToArray());
+				string responseString = Encoding.UTF8.GetString(response.Response.Payload.ToArray());
 				cloudServices.uiController.frenemyPanelManager.InitPanel();
 				try {
 					JsonData responseData = JsonMapper.ToObject(responseString);
@@ -653,7 +657,7 @@ public class LambdaServices : MonoBehaviour {
 			LoadingPanelManager.instance.Hide();
 			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
 			{
-				string responseString = Encoding.ASCII.GetString(response.Response.Payload.ToArray());
+				string responseString = Encoding.UTF8.GetString(response.Response.Payload.ToArray());
 				if (string.IsNullOrEmpty(responseString) || responseString == "null") { 
 					cloudServices.uiController.frenemyPanelManager.loadingFrenemiesText.text = "No Frenemies Found";
 					return; 
@@ -698,7 +702,7 @@ public class LambdaServices : MonoBehaviour {
 		{			
 			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
 			{
-				string responseString = Encoding.ASCII.GetString(response.Response.Payload.ToArray());
+				string responseString = Encoding.UTF8.GetString(response.Response.Payload.ToArray());
 				if (string.IsNullOrEmpty(responseString) || responseString == "null") { 
 					cloudServices.uiController.frenemyPanelManager.UnknownFrenemyDetail();
 					return; 
@@ -735,7 +739,7 @@ public class LambdaServices : MonoBehaviour {
 		{			
 			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
 			{
-				string responseString = Encoding.ASCII.GetString(response.Response.Payload.ToArray());
+				string responseString = Encoding.UTF8.GetString(response.Response.Payload.ToArray());
 				this.eLog("Checked Grid Status "+DateTime.UtcNow.ToString("O"));
 				try {
 					var responseData = JsonMapper.ToObject(responseString);
@@ -772,7 +776,7 @@ public class LambdaServices : MonoBehaviour {
 		{			
 			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
 			{
-				string responseString = Encoding.ASCII.GetString(response.Response.Payload.ToArray());
+				string responseString = Encoding.UTF8.GetString(response.Response.Payload.ToArray());
 				this.eInfo("Got Supply Packs "+DateTime.UtcNow.ToString("O"));
 				successAction(responseString);
 			}

@@ -103,6 +103,10 @@ public static class Utils {
 		return PropToJsonKeyPair(key, value, true, true);
 	}
 
+	public static string PropToJsonKeyPair(string key, int value) {
+		return PropToJsonKeyPair(key, value, true, true);
+	}
+
 	public static string PropToJsonKeyPair(string key, DateTime value) {
 		return PropToJsonKeyPair(key, value, true, true);
 	}
@@ -116,6 +120,10 @@ public static class Utils {
 			? ((long)value).ToString(CultureInfo.InvariantCulture)
 			: value.ToString("R", CultureInfo.InvariantCulture);
 		return Pair(key, number, addComma);
+	}
+
+	public static string PropToJsonKeyPair(string key, int value, bool addComma, bool escape) {
+		return Pair(key, value.ToString(CultureInfo.InvariantCulture), addComma);
 	}
 
 	public static string PropToJsonKeyPair(string key, DateTime value, bool addComma, bool escape) {

@@ -1,7 +1,10 @@
 // Stand-in for the AWS Mobile SDK for Unity's Lambda client (SDK not available here).
 // Invocations go to the game's back-end stand-in (GameServer.Backend); the callback runs on a later frame.
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using ThirdParty.Json.LitJson;
 using Amazon.Runtime;
 using Amazon.Lambda.Model;
 
@@ -18,11 +21,26 @@ namespace Amazon.Lambda
 
 		public void InvokeAsync(InvokeRequest request, AmazonServiceCallback<InvokeRequest, InvokeResponse> callback, AsyncOptions options = null)
 		{
-			Later.Call(request, callback, options, () => new InvokeResponse
+			Later.Call(request, callback, options, () =>
 			{
-				Payload = new MemoryStream(Encoding.UTF8.GetBytes(GameServer.Backend.Invoke(request.FunctionName, request.Payload))),
-				StatusCode = 200,
-				HttpStatusCode = System.Net.HttpStatusCode.OK
+				// As Lambda does, a function that fails answers with an error payload and FunctionError, not an SDK exception.
+				string reply, functionError = null;
+				try { reply = GameServer.Backend.Invoke(request.FunctionName, request.Payload); }
+				catch (Exception ex) when (!(ex is KeyNotFoundException))
+				{
+					JsonData error = JsonMapper.ToObject("{}");
+					error["errorMessage"] = ex.Message;
+					error["errorType"] = ex.GetType().Name;
+					reply = error.ToJson();
+					functionError = "Unhandled";
+				}
+				return new InvokeResponse
+				{
+					Payload = new MemoryStream(Encoding.UTF8.GetBytes(reply)),
+					StatusCode = 200,
+					FunctionError = functionError,
+					HttpStatusCode = System.Net.HttpStatusCode.OK
+				};
 			});
 		}
 	}

@@ -31,7 +31,7 @@ namespace GameServer
 			return new string(Enumerable.Range(0, length).Select(i => chars[Random.Shared.Next(chars.Length)]).ToArray());
 		}
 
-		// Fails (an exception) for a bad or already registered email, since the client reads no reply.
+		// Fails (an exception, which the client gets as an error payload) for a bad or already registered email.
 		static string CreateAccount(JsonData p)
 		{
 			JsonData accounts = Load(Accounts);

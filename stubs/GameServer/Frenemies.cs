@@ -16,7 +16,7 @@ namespace GameServer
 		static JsonData Link(JsonData links, string a, string b) { return links[a + "|" + b] ?? links[b + "|" + a]; }
 		static string Side(JsonData link, string me) { return Str(link, "from") == me ? "from" : "to"; }
 
-		// The caller's key for the calls whose client reads no reply: a failure is an exception.
+		// The caller's key for the calls whose client reads only errorMessage: a failure is an exception (an error payload).
 		static string Caller(JsonData accounts, JsonData p)
 		{
 			Auth(accounts, p, out string error);

@@ -97,7 +97,9 @@ public class AccountJobTests : IDisposable
 		Assert.Equal(Hash("secret2", "a@x.com"), (string)Account("a@x.com")["loginHash"]);
 
 		var gc = Start("b");
-		Cmd("click Quick Login Button"); Cmd("type Login Panel/Email Input a@x.com"); Cmd("click Reset Password Button"); Program.Run(1f);
+		Cmd("click Quick Login Button"); Cmd("type Login Panel/Email Input nobody@x.com"); Cmd("click Reset Password Button"); Program.Run(1f);
+		Assert.StartsWith("Error resetting account password.", gc.uiController.loginPanelManager.errorText.text);
+		Cmd("type Login Panel/Email Input a@x.com"); Cmd("click Reset Password Button"); Program.Run(1f);
 		Assert.Equal("Reset instructions sent to a@x.com", gc.uiController.toolTipText.text);
 		string code = System.Text.RegularExpressions.Regex.Match(File.ReadAllText(Path.Combine(dir, "server", "mail", "a@x.com.txt")), "GRID[A-Z0-9]{6}").Value;
 		Login("a@x.com", code);
@@ -166,6 +168,8 @@ public class AccountJobTests : IDisposable
 		var gc = Start("b"); Register("b@x.com", "pw");
 		string aliasB = gc.cloudServices.GetAlias();
 		gc.uiController.frenemyPanelManager.gameObject.SetActive(true); Program.Run(1f);
+		Cmd("type Email Input Field nobody@x.com"); Cmd("click Send Request Button"); Program.Run(1f);
+		Assert.Equal("Error sending frenemy request! Try again later!", gc.uiController.frenemyPanelManager.errorText.text);
 		Cmd("type Email Input Field a@x.com"); Cmd("click Send Request Button"); Program.Run(1f);
 		Assert.Contains("Frenemy Request Sent To a@x.com!", gc.uiController.frenemyPanelManager.errorText.text);
 

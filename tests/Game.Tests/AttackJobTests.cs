@@ -1,6 +1,7 @@
 // Job "attack" (issue 9) through the scene the host builds: load enemies, find a grid, drop, fight, results, logs, replays.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using GameHost;
@@ -217,9 +218,9 @@ public class AttackJobTests : SceneTests
 		Assert.Contains("oppA01", sims);
 		var grid = ThirdParty.Json.LitJson.JsonMapper.ToObject(ServerFile("grids.json"))["oppA01"];
 		Assert.Equal("0", grid["under_attack"].ToString());
+		Assert.Equal(gc.cloudServices.simGrid.epoc_time, (int)grid["epoc_time"]); // sent to the second
 		int cloakUntil = (int)grid["epoc_time"] - Utils.GetSecondsSinceEpoch(DateTime.UtcNow);
-		// hours, not days; the grid's JSON carries epoc_time as a float (GridsDynamoDTO.GetJsonString), so within 128 s
-		Assert.InRange(cloakUntil, 6 * 3600 - 200, 6 * 3600 + 128);
+		Assert.InRange(cloakUntil, 6 * 3600 - 200, 6 * 3600); // hours, not days
 		Assert.Contains("GRID ATTACKED", ServerFile("sns.log"));
 
 		C("click End Simulation/Ok Button");
@@ -289,7 +290,7 @@ public class AttackJobTests : SceneTests
 		int now = Utils.GetSecondsSinceEpoch(DateTime.UtcNow);
 		SimulationResultDTO R(string att, string def, int ago, string name) => new SimulationResultDTO {
 			sim_id = att + "01" + (now - ago).ToString("D10"), epoc_time = now - ago, simulating_user_id = att, simulating_user_name = name, defending_user_id = def,
-			defending_user_name = name, percent_grid_destroyed = 40, energy_collected = 100, credits_earned = 5, replay_link = ago.ToString(), timestamp = DateTime.UtcNow.AddSeconds(-ago),
+			defending_user_name = name, percent_grid_destroyed = 40, energy_collected = 100.25f, credits_earned = 5, replay_link = ago.ToString(), timestamp = DateTime.UtcNow.AddSeconds(-ago),
 			enemiesUsed = new List<EnemiesUsedDTO> { new EnemiesUsedDTO { type = "grunt", level = 1, numLoaded = 3, numDestroyed = 2 } } };
 		cs.CloudSyncSimulationResult(R("x", me + "01", 300, "Old foe"));
 		cs.CloudSyncSimulationResult(R("y", me + "01", 100, "New foe"));
@@ -301,10 +302,12 @@ public class AttackJobTests : SceneTests
 		Assert.Equal("2", ui.defenseBadgeText.text);
 		Assert.True(ui.defenseBadgeText.transform.parent.gameObject.activeSelf);
 
-		C("click System Logs Button");
-		Program.Run(0.5f);
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a device whose decimal separator is a comma
+		try { C("click System Logs Button"); Program.Run(0.5f); } finally { CultureInfo.CurrentCulture = culture; }
 		var logs = ui.systemLogsPanel.scrollPanelTransform.GetComponentsInChildren<LogPanel>();
 		Assert.Equal(new[] { "New foe", "Old foe" }, logs.Select(l => l.aliasText.text));
+		Assert.All(logs, l => Assert.Equal("100", l.energyText.text));
 		Assert.False(ui.defenseBadgeText.transform.parent.gameObject.activeSelf);
 		C("click System Logs Panel/Simulations Tab");
 		Program.Run(0.5f);
@@ -351,5 +354,15 @@ public class AttackJobTests : SceneTests
 		Assert.False(log.replayButton.gameObject.activeSelf);
 		log.noReplayText.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 		Assert.StartsWith("Hmmm...the cameras must have gone down", ui.toolTipText.text);
+
+		// the next attack's replay shared through the delayed modal earns its own reward
+		Load("crawler");
+		C("click Start Simulation Button"); Program.Run(1f);
+		Drop("crawler", 200, 540); Program.Run(2f);
+		C("click End Simulation Button"); Program.Run(4f);
+		C("click End Simulation/Ok Button");
+		EveryplayManager.instance.StartCoroutine(EveryplayManager.instance.DelayShowEveryplayModal(0.1f));
+		Program.Run(1f);
+		Assert.Equal("Uploading your video earns you 5 SPARQS!", ui.modalPanelGenerator.modalPanel.questionText.text);
 	}
 }
