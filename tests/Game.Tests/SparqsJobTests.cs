@@ -223,14 +223,17 @@ public class SparqsJobTests : SceneTests
 	[Fact]
 	public void CancelledPhotoTakesTheLoadingPanelDown()
 	{
-		Veteran();
-		Open("solarOrWindPhoto");
+		Veteran(email: "al@x.com");
 		NPBinding.CameraImage = Path.Combine(dir, "player", "gpi.dat");
 		NPBinding.UserCancelsPick = true;
-		C("click Option Action Button");
-		Assert.False(LoadingPanelManager.instance.gameObject.activeSelf);
-		Assert.True(msm.optionActionButton.IsInteractable());
-		Assert.False(ModalUp);
+		foreach (string option in new[] { "solarOrWindPhoto", "frenemyCode" })
+		{
+			Open(option);
+			C("click Option Action Button");
+			Assert.False(LoadingPanelManager.instance.gameObject.activeSelf);
+			Assert.True(msm.optionActionButton.IsInteractable());
+			Assert.False(ModalUp);
+		}
 	}
 
 	[Fact]
