@@ -419,7 +419,7 @@ public class MoreSparqsManager : MonoBehaviour
             StartCoroutine(googleVisionApiManager.AnalyzePhoto((string response) =>
             {
                 LoadingPanelManager.instance.Hide();
-                if (response.Contains("wind"))
+                if (response.Contains("windturbine"))
                 {
                     gameController.uiController.modalPanelGenerator.ConfirmSparqReward("Wind Turbine scanned for " + msOptionDictionary["solarOrWindPhoto"].sparqAmount.ToString("N0") + " Sparq reward!",
                         msOptionDictionary["solarOrWindPhoto"].sparqAmount);
