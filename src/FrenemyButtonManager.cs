@@ -50,13 +50,13 @@ public class FrenemyButtonManager : MonoBehaviour
 
     public void SetActive(bool active)
     {
-        // When selected, the fill is orange and the title white. Otherwise the fill is white and
+        // When selected, the fill is orange and both texts white. Otherwise the fill is white and
         // both texts are gray.
         if (active)
         {
             frenemyButton.image.color = ColorPalette.orange;
             titleText.color = ColorPalette.white;
-            friendsSinceText.color = ColorPalette.orange;
+            friendsSinceText.color = ColorPalette.white;
         }
         else
         {
