@@ -182,6 +182,8 @@ public class FrenemyPanelManager : MonoBehaviour {
     }
 
     public void LoadFrenemyDetail(string email, JsonData json) {
+        // A reply for a rival that is no longer the selected one is dropped.
+        if (email != emailAddressText.text) { return; }
         // An empty alias is shown as "Unknown".
         detailTitleText.text = string.IsNullOrEmpty(json["alias"].ToString()) ? "Unknown" : json["alias"].ToString();
         // last_active must be an integer epoch value in text form, or int.Parse throws. The
