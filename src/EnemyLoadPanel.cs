@@ -149,7 +149,7 @@ public class EnemyLoadPanel : MonoBehaviour
 	
 	public void RecalculateAmountQueued()
 	{
-		if (System.DateTime.UtcNow.CompareTo(enemyOption.timeNextCompleted) > 0)
+		while (System.DateTime.UtcNow.CompareTo(enemyOption.timeNextCompleted) > 0 && enemyOption.amountQueued > 0)
 		{
 			enemyOption.amountQueued--;
 			enemyOption.amountLoaded++;
@@ -159,7 +159,7 @@ public class EnemyLoadPanel : MonoBehaviour
 				esb.SetAmountQueuedText(enemyOption.amountQueued);
 			}
 			
-			enemyOption.timeNextCompleted = System.DateTime.UtcNow.AddSeconds(enemyOption.timeToLoad);
+			enemyOption.timeNextCompleted = enemyOption.timeNextCompleted.AddSeconds(enemyOption.timeToLoad);
 			uiController.gameController.RecalculatePurgoZbs();
 		}
 		numQueuedText.text = "+" + enemyOption.amountQueued;

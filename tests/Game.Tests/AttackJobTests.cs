@@ -91,6 +91,10 @@ public class AttackJobTests : SceneTests
 		Assert.Equal(1000 - 10 - 10 - 25 + 10, gc.energy);
 		Assert.Equal((0, 1), (d["crawler"].amountQueued, d["crawler"].amountLoaded));
 		Assert.Equal("3/100 ZBs", ui.programSimulationManager.zbText.text);
+		C("click Load Panel crawler/Load Button"); C("click Load Panel crawler/Load Button");
+		d["crawler"].timeNextCompleted = DateTime.UtcNow.AddSeconds(-16); // both done while the panel was not updating
+		Program.Run(0.2f);
+		Assert.Equal((0, 3), (d["crawler"].amountQueued, d["crawler"].amountLoaded));
 
 		// Short of energy: the SPARQ price of the shortfall, paid on the modal's SPARQ button.
 		gc.energy = 45;
