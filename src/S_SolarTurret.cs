@@ -44,11 +44,10 @@ public class S_SolarTurret : StructureClass {
         } else {
             // create a new instance of a gameObject by duplicating an existing one (shot assigned in inspector)
             shot = Instantiate(shot, shotSpawn.position, shotSpawn.rotation) as GameObject;
-            DestroyByContact dbc = shot.GetComponent<DestroyByContact>();
-            // Damage is set only when a bolt is created, so a reused bolt keeps the amount it was
-            // given then.
-            dbc.damageAmount = attackPower;
         }
+        // Damage is set on every shot, so a reused bolt deals the turret's current attack power.
+        DestroyByContact dbc = shot.GetComponent<DestroyByContact>();
+        dbc.damageAmount = attackPower;
 
         Seeker seeker = shot.GetComponent<Seeker>();
         if (seeker != null) {

@@ -247,7 +247,7 @@ public class AttackJobTests : SceneTests
 	{
 		Veteran();
 		Opponent("oppA01", 1000, S("solarTurret", 0, 3), S("windTurbine", -4, -3), S("cspTower", 4, -3), S("geothermalField", 0, -3), S("battery", 8, 3, "3B", 100));
-		Load("grunt", "grunt", "grunt", "grunt", "grunt");
+		Load("grunt", "grunt", "grunt", "grunt", "grunt", "grunt");
 		C("click Start Simulation Button");
 		Program.Run(1f);
 		var nearTurret = DropAt("grunt", 0, 4.2f); var nearBlades = DropAt("grunt", -4, -4.2f); var nearBeam = DropAt("grunt", 5.2f, -3.5f); var slowed = DropAt("grunt", 0, -4.2f);
@@ -262,6 +262,11 @@ public class AttackJobTests : SceneTests
 		Program.Run(0.5f);
 		Assert.True(battery.broken);
 		Assert.True(!nearBattery || nearBattery.healthScript.currentHealth < before);
+		var turret = gc.allStructures.Select(s => s.GetComponent<StructureClass>()).First(s => s.structureType == "solarTurret");
+		turret.SetLevelTo(gc.structureUpgradeManger.dictionary["solarTurret2"]); // a new level after the turret has fired
+		DropAt("grunt", 0, 4.2f);
+		Program.Run(1.5f);
+		Assert.Equal(65f, turret.shot.GetComponent<DestroyByContact>().damageAmount);
 	}
 
 	[Fact]
