@@ -151,6 +151,9 @@ public class PurgoClass{
 						return;
 				}
 		}
+		for (int i = args.Length; i < builderBots.Length; i++) {
+				builderBots [i] = new BuilderBot (string.Empty);
+		}
 	}
 
 	public int GetBotsInUse(){

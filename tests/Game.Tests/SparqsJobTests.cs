@@ -271,6 +271,9 @@ public class SparqsJobTests : SceneTests
 		Assert.Equal(900, gc.sparqs);
 		Program.Run(1f);
 		Assert.DoesNotContain(Engine.Errors, e => e.Contains("NullReferenceException"));
+		ds.Put("bBots", ""); ds.SaveDataLocally(); // two bots, none saved yet
+		Start();
+		Assert.Equal((0, 0), (gc.purgo.GetBotsInUse(), gc.purgo.GetAvailableBotIndex()));
 	}
 
 	[Fact]
