@@ -95,6 +95,7 @@ public class MapClass : MonoBehaviour {
             Destroy(x.gameObject);
         }
         goalAreas.Clear();
+        xMin = xMax = zMin = zMax = 0f;
     }
 
     private void AddGoal(float width, float height, float x, float z) {
