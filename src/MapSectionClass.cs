@@ -77,10 +77,7 @@ public class MapSectionClass : MonoBehaviour
         if (other.tag == "Structure")
         {
             StructureClass structure = other.GetComponent<StructureClass>();
-            if (!structure.broken)
-            {
-                structures.Remove(structure.gameObject.GetInstanceID());
-            }
+            structures.Remove(structure.gameObject.GetInstanceID());
         }
     }
 
