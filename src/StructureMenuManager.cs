@@ -42,6 +42,7 @@ public class StructureMenuManager : MonoBehaviour
 
 	public void HideMenu()
 	{
+		CancelInvoke("ShowMenu");
 		if (menuVisible) { AudioManager.instance.PlayBuildHudOff(); }
 		menuVisible = false;
 		canvasGroup.alpha = 0.0f;
