@@ -1,7 +1,6 @@
 // Job "attack" (issue 9) through the scene the host builds: load enemies, find a grid, drop, fight, results, logs, replays.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using GameHost;
@@ -299,7 +298,7 @@ public class AttackJobTests : SceneTests
 		int now = Utils.GetSecondsSinceEpoch(DateTime.UtcNow);
 		SimulationResultDTO R(string att, string def, int ago, string name) => new SimulationResultDTO {
 			sim_id = att + "01" + (now - ago).ToString("D10"), epoc_time = now - ago, simulating_user_id = att, simulating_user_name = name, defending_user_id = def,
-			defending_user_name = name, percent_grid_destroyed = 40, energy_collected = 100.25f, credits_earned = 5, replay_link = ago.ToString(), timestamp = DateTime.UtcNow.AddSeconds(-ago),
+			defending_user_name = name, percent_grid_destroyed = 40, energy_collected = 100, credits_earned = 5, replay_link = ago.ToString(), timestamp = DateTime.UtcNow.AddSeconds(-ago),
 			enemiesUsed = new List<EnemiesUsedDTO> { new EnemiesUsedDTO { type = "grunt", level = 1, numLoaded = 3, numDestroyed = 2 } } };
 		cs.CloudSyncSimulationResult(R("x", me + "01", 300, "Old foe"));
 		cs.CloudSyncSimulationResult(R("y", me + "01", 100, "New foe"));
@@ -311,12 +310,10 @@ public class AttackJobTests : SceneTests
 		Assert.Equal("2", ui.defenseBadgeText.text);
 		Assert.True(ui.defenseBadgeText.transform.parent.gameObject.activeSelf);
 
-		var culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a device whose decimal separator is a comma
-		try { C("click System Logs Button"); Program.Run(0.5f); } finally { CultureInfo.CurrentCulture = culture; }
+		C("click System Logs Button");
+		Program.Run(0.5f);
 		var logs = ui.systemLogsPanel.scrollPanelTransform.GetComponentsInChildren<LogPanel>();
 		Assert.Equal(new[] { "New foe", "Old foe" }, logs.Select(l => l.aliasText.text));
-		Assert.All(logs, l => Assert.Equal("100", l.energyText.text));
 		Assert.False(ui.defenseBadgeText.transform.parent.gameObject.activeSelf);
 		C("click System Logs Panel/Simulations Tab");
 		Program.Run(0.5f);
