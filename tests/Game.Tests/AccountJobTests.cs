@@ -1,4 +1,4 @@
-// Account and cloud job (issue 10) through the scene as the host builds it: create, log in, passwords, log out,
+// Account and cloud job through the scene as the host builds it: create, log in, passwords, log out,
 // device mismatch, come back, frenemies and settings. Each "device" is a data folder and a device id on one server.
 using System;
 using System.IO;

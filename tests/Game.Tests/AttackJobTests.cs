@@ -1,4 +1,4 @@
-// Job "attack" (issue 9) through the scene the host builds: load enemies, find a grid, drop, fight, results, logs, replays.
+// Job "attack" through the scene the host builds: load enemies, find a grid, drop, fight, results, logs, replays.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Issue 8 through the scene as the host builds it: build, upgrade, move, energy, recycle, SPARQs on the map, map goals, camera.
+// Building, energy and map jobs through the scene as the host builds it: build, upgrade, move, energy, recycle, SPARQs on the map, map goals, camera.
 using System;
 using System.IO;
 using System.Linq;

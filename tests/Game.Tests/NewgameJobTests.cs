@@ -1,4 +1,4 @@
-// Job "new game" (issue 7) through the scene the host builds: tutorials, dialogs, saving, pause, errors.
+// Job "new game" through the scene the host builds: tutorials, dialogs, saving, pause, errors.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job "SPARQs and shops" (issue 11) through the scene the host builds: More SPARQs options and cooldowns, Purgo upgrades, supply packs.
+// Job "SPARQs and shops" through the scene the host builds: More SPARQs options and cooldowns, Purgo upgrades, supply packs.
 using System;
 using System.IO;
 using System.Linq;
