@@ -85,7 +85,7 @@ public class MapUIManager : MonoBehaviour
         // Fill is the progress ratio: 3 of 5 gives 0.6. It is not clamped, so 7 of 5 gives 1.4. A
         // needed value of 0 yields Infinity, or NaN when current is also 0, and throws no
         // exception.
-        cleanAirStarManager.SetColors((float)current / (float)needed, complete, uiController.gameController.cloudServices.AlreadyCompletedDialog("NetworkStar"));
+        cleanAirStarManager.SetColors((float)current / needed, complete, uiController.gameController.cloudServices.AlreadyCompletedDialog("NetworkStar"));
 
         if (complete)
         {
@@ -140,42 +140,42 @@ public class MapUIManager : MonoBehaviour
         // Turns the rating into a vertical inset that shrinks as the rating grows. Rating 1 gives
         // 20.3 × e^-1.3 ≈ 5.5, rating 0.5 gives ≈ 10.6, and rating 0.1 gives ≈ 17.8. The same
         // inset at top and bottom gives a taller, centred bar for a better rating.
-        float mn = 20.3f * Mathf.Exp(-1.3f * rating);
+        float inset = 20.3f * Mathf.Exp(-1.3f * rating);
 
-        solarRatingImg.offsetMin = new Vector2(solarRatingImg.offsetMin.x, mn);
-        solarRatingImg.offsetMax = new Vector2(solarRatingImg.offsetMax.x, -mn);
+        solarRatingImg.offsetMin = new Vector2(solarRatingImg.offsetMin.x, inset);
+        solarRatingImg.offsetMax = new Vector2(solarRatingImg.offsetMax.x, -inset);
     }
 
     public void SetWindRatingImage()
     {
         float rating = uiController.gameController.map.mapOptionDictionary[GetMap()].windRating;
 
-        float mn = 20.3f * Mathf.Exp(-1.3f * rating);
+        float inset = 20.3f * Mathf.Exp(-1.3f * rating);
 
         // The horizontal offsets are read from the solar bar, so all four bars share its left and
         // right insets.
-        windRatingImg.offsetMin = new Vector2(solarRatingImg.offsetMin.x, mn);
-        windRatingImg.offsetMax = new Vector2(solarRatingImg.offsetMax.x, -mn);
+        windRatingImg.offsetMin = new Vector2(solarRatingImg.offsetMin.x, inset);
+        windRatingImg.offsetMax = new Vector2(solarRatingImg.offsetMax.x, -inset);
     }
 
     public void SetBioRatingImage()
     {
         float rating = uiController.gameController.map.mapOptionDictionary[GetMap()].biomassRating;
 
-        float mn = 20.3f * Mathf.Exp(-1.3f * rating);
+        float inset = 20.3f * Mathf.Exp(-1.3f * rating);
 
-        bioRatingImg.offsetMin = new Vector2(solarRatingImg.offsetMin.x, mn);
-        bioRatingImg.offsetMax = new Vector2(solarRatingImg.offsetMax.x, -mn);
+        bioRatingImg.offsetMin = new Vector2(solarRatingImg.offsetMin.x, inset);
+        bioRatingImg.offsetMax = new Vector2(solarRatingImg.offsetMax.x, -inset);
     }
 
     public void SetGeoRatingImage()
     {
         float rating = uiController.gameController.map.mapOptionDictionary[GetMap()].geoRating;
 
-        float mn = 20.3f * Mathf.Exp(-1.3f * rating);
+        float inset = 20.3f * Mathf.Exp(-1.3f * rating);
 
-        geoRatingImg.offsetMin = new Vector2(solarRatingImg.offsetMin.x, mn);
-        geoRatingImg.offsetMax = new Vector2(solarRatingImg.offsetMax.x, -mn);
+        geoRatingImg.offsetMin = new Vector2(solarRatingImg.offsetMin.x, inset);
+        geoRatingImg.offsetMax = new Vector2(solarRatingImg.offsetMax.x, -inset);
     }
 		
 
