@@ -96,7 +96,7 @@ public class StructureInfoPanelManager : MonoBehaviour
 		structureRangeTextValue.text = (newStructure ? baseStructure.range : existingStructureClass.range).ToString("F0");
 		structureGeneratesTextValue.text = (newStructure ? baseStructure.generates : existingStructureClass.energyGenerationRate * 86400d).ToString("F0") + "/day" + GetResourceLevelString(structureType, newStructure ? "1" : existingStructureClass.structureLevel);
 		structureCapsTextValue.text = (newStructure ? baseStructure.caps : existingStructureClass.caps).ToString("F0");
-		structureBuildTimeTextValue.text = Utils.FormatSecondsToTimeRemaining((long)((newStructure ? baseStructure.buildTime : existingStructureClass.buildTime) * 60));
+		structureBuildTimeTextValue.text = Utils.FormatSecondsToTimeRemaining((newStructure ? baseStructure.buildTime : existingStructureClass.buildTime) * 60);
 
 		structureCapacityTextUpgrade.text = string.Empty;
 		structureAttackTextUpgrade.text = string.Empty;
@@ -200,13 +200,13 @@ public class StructureInfoPanelManager : MonoBehaviour
 		structureHealthTextUpgrade.text = GetUpgradeStatText(sup.structureUpgrade.health, newStructure ? baseStructure.health : existingStructureClass.healthScript.maxHealth);
 		structureRangeTextUpgrade.text = GetUpgradeStatText(sup.structureUpgrade.range, newStructure ? baseStructure.range : existingStructureClass.range);
 
-		structureBuildTimeTextValue.text = Utils.FormatSecondsToTimeRemaining((long)(sup.structureUpgrade.buildTime * 60));
+		structureBuildTimeTextValue.text = Utils.FormatSecondsToTimeRemaining(sup.structureUpgrade.buildTime * 60);
 
 		structureSpecialTextValue.text = sup.structureUpgrade.special == string.Empty ? "None" : sup.structureUpgrade.special;
 		structureSpecialTextValue.color = sup.isCurrentLevel ? ColorPalette.white : ColorPalette.blue;
 
 		// set info bars
-		capsBarImage.fillAmount = (float)(newStructure ? baseStructure.caps : existingStructureClass.caps) / (float)uiController.gameController.structureUpgradeManger.maxCaps;
+		capsBarImage.fillAmount = (float)(newStructure ? baseStructure.caps : existingStructureClass.caps) / uiController.gameController.structureUpgradeManger.maxCaps;
 		capacityBarImage.fillAmount = (newStructure ? baseStructure.capacity : existingStructureClass.energyStorageCapacity) / uiController.gameController.structureUpgradeManger.maxCapacity;
 		attackBarImage.fillAmount = (newStructure ? baseStructure.attack : existingStructureClass.attackPower) / uiController.gameController.structureUpgradeManger.maxAttack;
 		generatesBarImage.fillAmount = ((float)(newStructure ? baseStructure.generates : existingStructureClass.energyGenerationRate * 86400d)) / uiController.gameController.structureUpgradeManger.maxGenerates;
@@ -221,11 +221,11 @@ public class StructureInfoPanelManager : MonoBehaviour
 		healthBarImageUpgrade.gameObject.SetActive(true);
 		rangeBarImageUpgrade.gameObject.SetActive(true);
 
-		capsBarImageUpgrade.fillAmount = (float)sup.structureUpgrade.caps / (float)uiController.gameController.structureUpgradeManger.maxCaps;
-		capacityBarImageUpgrade.fillAmount = (float)sup.structureUpgrade.capacity / (float)uiController.gameController.structureUpgradeManger.maxCapacity;
-		attackBarImageUpgrade.fillAmount = (float)sup.structureUpgrade.attack / (float)uiController.gameController.structureUpgradeManger.maxAttack;
-		generatesBarImageUpgrade.fillAmount = (float)sup.structureUpgrade.generates / (float)uiController.gameController.structureUpgradeManger.maxGenerates;
-		healthBarImageUpgrade.fillAmount = (float)sup.structureUpgrade.health / (float)uiController.gameController.structureUpgradeManger.maxHealth;
+		capsBarImageUpgrade.fillAmount = (float)sup.structureUpgrade.caps / uiController.gameController.structureUpgradeManger.maxCaps;
+		capacityBarImageUpgrade.fillAmount = (float)sup.structureUpgrade.capacity / uiController.gameController.structureUpgradeManger.maxCapacity;
+		attackBarImageUpgrade.fillAmount = (float)sup.structureUpgrade.attack / uiController.gameController.structureUpgradeManger.maxAttack;
+		generatesBarImageUpgrade.fillAmount = (float)sup.structureUpgrade.generates / uiController.gameController.structureUpgradeManger.maxGenerates;
+		healthBarImageUpgrade.fillAmount = (float)sup.structureUpgrade.health / uiController.gameController.structureUpgradeManger.maxHealth;
 		rangeBarImageUpgrade.fillAmount = sup.structureUpgrade.range / uiController.gameController.structureUpgradeManger.maxRange;
 	
 		// setup buttons
