@@ -228,7 +228,7 @@ public class EndSimulationManager : MonoBehaviour
 
     void CreateEnemyUsedPanel(EnemiesUsedDTO euDTO)
     {
-        var go = (GameObject)Instantiate(uiController.gameController.enemiesUsedPrefab,
+        var go = Instantiate(uiController.gameController.enemiesUsedPrefab,
         uiController.gameController.enemiesUsedPrefab.transform.position, 
         uiController.gameController.enemiesUsedPrefab.transform.rotation);
 

@@ -202,7 +202,7 @@ public class UIController : MonoBehaviour {
 		foreach(EnemyOption eo in gameController.enemyOptionManager.dictionary.Values){
 			EnemySpawnButton esb;
 			if(!enemySpawnButtonDictionary.TryGetValue(eo.type, out esb)){
-				GameObject go = (GameObject)Instantiate(enemySpawnButtonPrefab);
+				GameObject go = Instantiate(enemySpawnButtonPrefab);
 				go.name = "Spawn " + eo.type;
 				go.transform.SetParent(enemySpawnPanel, false);
 				esb = go.GetComponent<EnemySpawnButton>();
