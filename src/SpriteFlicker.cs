@@ -54,11 +54,11 @@ public class SpriteFlicker : MonoBehaviour {
 
         if (rend || spriteRend)
         {
-            StartCoroutine(SpawnLoop());
+            StartCoroutine(FlickerLoop());
         }
 
     }
-    IEnumerator SpawnLoop()
+    IEnumerator FlickerLoop()
     {
         while(this.enabled)
         {
