@@ -69,8 +69,7 @@ public class DialogPanel : MonoBehaviour
 	
 	public void SetButton () {
 		// The label reads OK only when the shown entry is the last one left.
-		string text = dialogSet.Count == 1 ? "OK" : "NEXT";
-		button.GetComponentInChildren<Text>().text = text;
+		button.GetComponentInChildren<Text>().text = dialogSet.Count == 1 ? "OK" : "NEXT";
 		
 		// Old listeners are cleared so that an earlier entry's action cannot fire again on a later
 		// press.
