@@ -16,7 +16,7 @@ public class DamageMarkerGenerator : MonoBehaviour {
 		// through F0 rounding.
 		if (amount >= 3) {
 			
-			RectTransform damageMarker = (RectTransform)Instantiate(damageMarkerPrefab, new Vector2(screenPosition.x,screenPosition.y), Quaternion.identity);
+			RectTransform damageMarker = Instantiate(damageMarkerPrefab, new Vector2(screenPosition.x,screenPosition.y), Quaternion.identity);
 			damageMarker.SetParent(gameController.uiController.healthBarsContainer.transform);
 			damageMarker.GetComponent<Text>().text = amount.ToString("F0");
 

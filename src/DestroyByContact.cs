@@ -59,7 +59,7 @@ public class DestroyByContact : MonoBehaviour {
 						explosion.transform.position = transform.position;
 					}
 					else{
-						explosion = (GameObject)Instantiate(explosion, transform.position, transform.rotation);
+						explosion = Instantiate(explosion, transform.position, transform.rotation);
 					}
 					explosion.gameObject.SetActive (true);
 				}

@@ -249,7 +249,7 @@ public class EnemyClass : MonoBehaviour
         }
         else
         {
-            shot = (GameObject)Instantiate(shot, shotSpawn.position, shotSpawn.rotation); // launch the shot out the shotSpawn location
+            shot = Instantiate(shot, shotSpawn.position, shotSpawn.rotation); // launch the shot out the shotSpawn location
         }
 
         DestroyByContact dbc = shot.GetComponent<DestroyByContact>();
@@ -293,16 +293,16 @@ public class EnemyClass : MonoBehaviour
         if (type == "hatcher")
         {
             // drops three crawlers
-            GameObject cgo = (GameObject)Instantiate(gameController.enemyPrefabDictionary["crawler"], new Vector3(transform.position.x, Utils.ENEMY_Y_POSITION, transform.position.z), Quaternion.identity);
+            GameObject cgo = Instantiate(gameController.enemyPrefabDictionary["crawler"], new Vector3(transform.position.x, Utils.ENEMY_Y_POSITION, transform.position.z), Quaternion.identity);
             // The three crawlers form a small triangle at ENEMY_Y_POSITION: one at the death spot,
             // and two half a unit to the left and right and half a unit back on z; each one gets
             // crawler stats.
             InitDroppedCrawler(cgo);
 
-            GameObject cgo2 = (GameObject)Instantiate(gameController.enemyPrefabDictionary["crawler"], new Vector3(transform.position.x - (1.0f / 2), Utils.ENEMY_Y_POSITION, transform.position.z - (1.0f / 2)), Quaternion.identity);
+            GameObject cgo2 = Instantiate(gameController.enemyPrefabDictionary["crawler"], new Vector3(transform.position.x - (1.0f / 2), Utils.ENEMY_Y_POSITION, transform.position.z - (1.0f / 2)), Quaternion.identity);
             InitDroppedCrawler(cgo2);
 
-            GameObject cgo3 = (GameObject)Instantiate(gameController.enemyPrefabDictionary["crawler"], new Vector3(transform.position.x + (1.0f / 2), Utils.ENEMY_Y_POSITION, transform.position.z - (1.0f / 2)), Quaternion.identity);
+            GameObject cgo3 = Instantiate(gameController.enemyPrefabDictionary["crawler"], new Vector3(transform.position.x + (1.0f / 2), Utils.ENEMY_Y_POSITION, transform.position.z - (1.0f / 2)), Quaternion.identity);
             InitDroppedCrawler(cgo3);
 
             // The spawned crawlers are counted as loaded only when crawler is already a tracked

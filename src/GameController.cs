@@ -389,7 +389,7 @@ public class GameController: MonoBehaviour{
 
 	//Creates a structure, and then adds it to the gameobject simpleList
 	public GameObject CreateStructure(GameObject structureType, Vector3 position, int botIndex){
-		GameObject newStructure = (GameObject)Instantiate(structureType, position, Quaternion.identity);
+		GameObject newStructure = Instantiate(structureType, position, Quaternion.identity);
 		StructureClass sc = newStructure.GetComponent<StructureClass> ();
 		sc.InitUpgradeTo (structureUpgradeManger.dictionary [sc.structureType + "1"], botIndex);
 		HealthScript healthScript = sc.healthScript;
@@ -412,7 +412,7 @@ public class GameController: MonoBehaviour{
 			this.eError ("Could not find structure prefab");
 			return;
 		}
-		GameObject newStructure = (GameObject)Instantiate(structurePrefab, new Vector3(structureDto.x_position, Utils.STRUCTURE_Y_POSITION, structureDto.z_position), Quaternion.identity);
+		GameObject newStructure = Instantiate(structurePrefab, new Vector3(structureDto.x_position, Utils.STRUCTURE_Y_POSITION, structureDto.z_position), Quaternion.identity);
 		StructureClass sc = newStructure.GetComponent<StructureClass> ();
 		sc.energyInStorage = structureDto.energy_in_storage;
 		var levelStructureUpgrade = structureUpgradeManger.dictionary [structureDto.type + structureDto.level];
@@ -687,7 +687,7 @@ public class GameController: MonoBehaviour{
 		if(enemyOptionManager.dictionary[enemyName].amountLoaded > 0){
 			enemyOptionManager.dictionary [enemyName].amountLoaded--;
 			uiController.enemySpawnButtonDictionary [enemyName].SetAmountLoadedText (enemyOptionManager.dictionary [enemyName].amountLoaded);
-			GameObject enemyMade = (GameObject)Instantiate (enemyTypeToSpawn, vector, Quaternion.identity);
+			GameObject enemyMade = Instantiate (enemyTypeToSpawn, vector, Quaternion.identity);
 			EnemyClass newEnemy = enemyMade.GetComponent<EnemyClass> ();
 			newEnemy.SetStats (enemyOptionManager.dictionary [enemyName]);
 		}
@@ -1208,7 +1208,7 @@ public class GameController: MonoBehaviour{
 	}
 
 	public void CreateSparqInstance(float x, float y){
-		GameObject newSparq = (GameObject)Instantiate (sparqInstancePrefab, new Vector3(x, 1, y), sparqInstancePrefab.transform.rotation);
+		GameObject newSparq = Instantiate (sparqInstancePrefab, new Vector3(x, 1, y), sparqInstancePrefab.transform.rotation);
 		sparqInstances.Add (newSparq);
 		cloudServices.gridDataSet.Put ("sparqInstanceLastCreatedOn", DateTime.UtcNow.ToString("O"));
 	}

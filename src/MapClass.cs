@@ -99,7 +99,7 @@ public class MapClass : MonoBehaviour {
     }
 
     private void AddGoal(float width, float height, float x, float z) {
-        GameObject goalAreaGameObject = (GameObject)Instantiate(goalAreaPrefab, new Vector3(x, -0.35f, z), goalAreaPrefab.transform.rotation);
+        GameObject goalAreaGameObject = Instantiate(goalAreaPrefab, new Vector3(x, -0.35f, z), goalAreaPrefab.transform.rotation);
         MapSectionClass goalSection = goalAreaGameObject.GetComponent<MapSectionClass>();
         goalSection.InitMapSection(width, height, this, true);
         goalAreas.Add(goalSection);
@@ -108,7 +108,7 @@ public class MapClass : MonoBehaviour {
     }
 
     private void AddBuildArea(float width, float height, float x, float z) {
-        GameObject buildAreaGameObject = (GameObject)Instantiate(buildAreaPrefab, new Vector3(x, -0.4f, z), buildAreaPrefab.transform.rotation);
+        GameObject buildAreaGameObject = Instantiate(buildAreaPrefab, new Vector3(x, -0.4f, z), buildAreaPrefab.transform.rotation);
         MapSectionClass buildSection = buildAreaGameObject.GetComponent<MapSectionClass>();
         buildSection.InitMapSection(width, height, this, false);
         buildAreas.Add(buildSection);

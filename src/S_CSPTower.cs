@@ -117,7 +117,7 @@ public class S_CSPTower : StructureClass {
         }
         else
         {   //else instantiate a new one.
-            GameObject newArc = Instantiate(shot, shotSpawn.position, shotSpawn.rotation) as GameObject;
+            GameObject newArc = Instantiate(shot, shotSpawn.position, shotSpawn.rotation);
             currentArc = newArc.GetComponent<ArcReactor_Arc>();
             currentArc.shapeTransforms = new[] { shotSpawn.transform, target.transform };
         }

@@ -43,7 +43,7 @@ public class S_SolarTurret : StructureClass {
             shot.gameObject.SetActive(true);
         } else {
             // create a new instance of a gameObject by duplicating an existing one (shot assigned in inspector)
-            shot = Instantiate(shot, shotSpawn.position, shotSpawn.rotation) as GameObject;
+            shot = Instantiate(shot, shotSpawn.position, shotSpawn.rotation);
         }
         // Damage is set on every shot, so a reused bolt deals the turret's current attack power.
         DestroyByContact dbc = shot.GetComponent<DestroyByContact>();

@@ -55,7 +55,7 @@ public class SparqInstance : MonoBehaviour
     {
 
         GameObject fountainInstance;
-        fountainInstance = Instantiate(collectionFountainPrefab, this.transform.position, collectionFountainPrefab.transform.rotation) as GameObject;
+        fountainInstance = Instantiate(collectionFountainPrefab, this.transform.position, collectionFountainPrefab.transform.rotation);
          
         Destroy(fountainInstance, 2.0f);
     }

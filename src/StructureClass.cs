@@ -625,7 +625,7 @@ public class StructureClass : MonoBehaviour {
 			new Vector3 (transform.position.x, 
 				transform.position.y,
 				transform.position.z + 0.75f)),
-			amountMarkerPrefab.localRotation) as RectTransform;
+			amountMarkerPrefab.localRotation);
 		t.SetParent (gameController.uiController.transform);
 		t.localScale = new Vector3 (1.75f, 1.75f, 1f);
 		t.GetComponent<Text> ().text = amount.ToString ("F0");
