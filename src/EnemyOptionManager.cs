@@ -24,7 +24,7 @@ public class EnemyOptionManager
 
 		string[] incomingValues = info.Split('|');
 		int incomingLevel = Int32.Parse(incomingValues[0]);
-		int incomingZbAmounts = Int32.Parse(incomingValues[1]);
+		int incomingAmountQueued = Int32.Parse(incomingValues[1]);
 		DateTime incomingTimeCompleted = Convert.ToDateTime(incomingValues[2]).ToUniversalTime();
 		int incomingAmountActuallyLoaded = Int32.Parse(incomingValues[3]);
 
@@ -33,9 +33,9 @@ public class EnemyOptionManager
 		int[] zbRequirements = null;
 		int[] costs = null;
 		int[] loadTimes = null;
-		float[] attackSpeedTimes = null;
-		float[] ranges = null;
 		float[] speeds = null;
+		float[] fireRates = null;
+		float[] ranges = null;
 		float[] damages = null;
 		float[] healths = null;
 		switch (type)
@@ -45,9 +45,9 @@ public class EnemyOptionManager
 				zbRequirements /*						index 0 is trash*/	   = new int[] {  0,  2,  5,  5,  5,  5 };
 				costs /*								index 0 is trash*/	   = new int[] {  0, 25, 24, 28, 32, 36 };
 				loadTimes /*							index 0 is trash*/	   = new int[] {  0, 25, 60, 60, 60, 60 };
-				attackSpeedTimes /*						index 0 is trash*/	   = new float[] {0.0f, 0.4f, 2f, 2f, 2f, 2f};
-				ranges /*								index 0 is trash*/	   = new float[] { 0.0f, 1.0f, 1f, 1f, 1f, 1f };
-				speeds /*								index 0 is trash*/	   = new float[] { 0.0f, 0.05f, 5f, 5f, 5f, 5f };
+				speeds /*								index 0 is trash*/	   = new float[] {0.0f, 0.4f, 2f, 2f, 2f, 2f};
+				fireRates /*							index 0 is trash*/	   = new float[] { 0.0f, 1.0f, 1f, 1f, 1f, 1f };
+				ranges /*								index 0 is trash*/	   = new float[] { 0.0f, 0.05f, 5f, 5f, 5f, 5f };
 				damages /*								index 0 is trash*/	   = new float[] {0.0f, 45f, 22f, 25f, 30f, 35f };
 				healths /*								index 0 is trash*/	   = new float[] { 0.0f, 275f, 55f, 60f, 65f, 70f };
 				break;
@@ -55,9 +55,9 @@ public class EnemyOptionManager
 				zbRequirements /*						index 0 is trash*/ 	   = new int[] {  0,  2,  5,  5,  5,  5 };
 				costs /*								index 0 is trash*/ 	   = new int[] {  0, 35, 24, 28, 32, 36 };
 				loadTimes /*							index 0 is trash*/ 	   = new int[] {  0, 30, 60, 60, 60, 60 };
-				attackSpeedTimes /*						index 0 is trash*/ 	   = new float[] { 0.0f, 0.3f, 2f, 2f, 2f, 2f };
-				ranges /*								index 0 is trash*/ 	   = new float[] { 0.0f, 1.75f, 1f, 1f, 1f, 1f };
-				speeds /*								index 0 is trash*/ 	   = new float[] { 0.0f, 2.4f, 5f, 5f, 5f, 5f };
+				speeds /*								index 0 is trash*/ 	   = new float[] { 0.0f, 0.3f, 2f, 2f, 2f, 2f };
+				fireRates /*							index 0 is trash*/ 	   = new float[] { 0.0f, 1.75f, 1f, 1f, 1f, 1f };
+				ranges /*								index 0 is trash*/ 	   = new float[] { 0.0f, 2.4f, 5f, 5f, 5f, 5f };
 				damages /*								index 0 is trash*/ 	   = new float[] { 0.0f, 75f, 22f, 25f, 30f, 35f };
 				healths /*								index 0 is trash*/ 	   = new float[] { 0.0f, 255f, 55f, 60f, 65f, 70f };
 				break;
@@ -65,9 +65,9 @@ public class EnemyOptionManager
 				zbRequirements /*						index 0 is trash*/ 	   = new int[] { 0, 1, 1, 1, 1, 1 };
 				costs /*								index 0 is trash*/ 	   = new int[] { 0, 10, 6, 7, 8, 9 };
 				loadTimes /*							index 0 is trash*/ 	   = new int[] { 0, 15, 20, 20, 20, 20 };
-				attackSpeedTimes /*						index 0 is trash*/ 	   = new float[] {0.0f, 0.8f, 5f, 5f, 5f, 5f };
-				ranges /*								index 0 is trash*/ 	   = new float[] { 0.0f, 1.0f, 1f, 1f, 1f, 1f };
-				speeds /*								index 0 is trash*/ 	   = new float[] { 0.0f, 0.05f, 0.1f, 0.1f, 0.1f, 0.1f };
+				speeds /*								index 0 is trash*/ 	   = new float[] {0.0f, 0.8f, 5f, 5f, 5f, 5f };
+				fireRates /*							index 0 is trash*/ 	   = new float[] { 0.0f, 1.0f, 1f, 1f, 1f, 1f };
+				ranges /*								index 0 is trash*/ 	   = new float[] { 0.0f, 0.05f, 0.1f, 0.1f, 0.1f, 0.1f };
 				damages /*								index 0 is trash*/ 	   = new float[] { 0.0f, 25f, 6f, 7f, 8f, 9f };
 				healths /*								index 0 is trash*/ 	   = new float[] { 0.0f, 100f, 55f, 60f, 65f, 70f };
 				break;
@@ -75,15 +75,15 @@ public class EnemyOptionManager
 				zbRequirements /*						index 0 is trash*/ 	   = new int[] { 0, 4, 5, 5, 5, 5 };
 				costs /*								index 0 is trash*/ 	   = new int[] { 0, 95, 24, 28, 32, 36 };
 				loadTimes /*							index 0 is trash*/ 	   = new int[] { 0, 60, 60, 60, 60, 60 };
-				attackSpeedTimes /*						index 0 is trash*/ 	   = new float[] { 0.0f, 0.25f, 2f, 2f, 2f, 2f };
-				ranges /*								index 0 is trash*/ 	   = new float[] { 0.0f, 1.0f, 1f, 1f, 1f, 1f };
-				speeds /*								index 0 is trash*/ 	   = new float[] { 0.0f, 0.1f, 5f, 5f, 5f, 5f };
+				speeds /*								index 0 is trash*/ 	   = new float[] { 0.0f, 0.25f, 2f, 2f, 2f, 2f };
+				fireRates /*							index 0 is trash*/ 	   = new float[] { 0.0f, 1.0f, 1f, 1f, 1f, 1f };
+				ranges /*								index 0 is trash*/ 	   = new float[] { 0.0f, 0.1f, 5f, 5f, 5f, 5f };
 				damages /*								index 0 is trash*/ 	   = new float[] {0.0f, 95f, 22f, 25f, 30f, 35f };
 				healths /*								index 0 is trash*/ 	   = new float[] { 0.0f, 450f, 55f, 60f, 65f, 70f };
 				break;
 		}
 
-		EnemyOption eo = new EnemyOption(type, incomingLevel, zbRequirements, costs, loadTimes, incomingTimeCompleted, incomingZbAmounts, incomingAmountActuallyLoaded, attackSpeedTimes, ranges, speeds, damages, healths);
+		EnemyOption eo = new EnemyOption(type, incomingLevel, zbRequirements, costs, loadTimes, incomingTimeCompleted, incomingAmountQueued, incomingAmountActuallyLoaded, speeds, fireRates, ranges, damages, healths);
 
 		if(dictionary.ContainsKey(type))
 		{
@@ -92,10 +92,10 @@ public class EnemyOptionManager
 		else
 		{
 			dictionary.Add(type, eo);
-            if (this.maxSpeed < attackSpeedTimes[1]) this.maxSpeed = attackSpeedTimes[1];
+            if (this.maxSpeed < speeds[1]) this.maxSpeed = speeds[1];
             if (this.maxAttack < damages[1]) this.maxAttack = damages[1];
             if (this.maxHealth < healths[1]) this.maxHealth = healths[1];
-            if (this.maxRange < speeds[1]) this.maxRange = speeds[1];
+            if (this.maxRange < ranges[1]) this.maxRange = ranges[1];
 		}
         try
         {
