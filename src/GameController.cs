@@ -343,8 +343,7 @@ public class GameController: MonoBehaviour{
 				microGrids [network].energyStorages[objectId] = sc;
 			}
 
-			List<int> connections = sc.connections;  
-			foreach(int connection in connections){
+			foreach(int connection in sc.connections){
 
 				TraverseNetwork (connection, network);
 			}
@@ -392,8 +391,7 @@ public class GameController: MonoBehaviour{
 		GameObject newStructure = Instantiate(structureType, position, Quaternion.identity);
 		StructureClass sc = newStructure.GetComponent<StructureClass> ();
 		sc.InitUpgradeTo (structureUpgradeManger.dictionary [sc.structureType + "1"], botIndex);
-		HealthScript healthScript = sc.healthScript;
-		healthScript.HealFull ();
+		sc.healthScript.HealFull ();
 		if(buildStartedEvent != null){
 			buildStartedEvent.Invoke (sc.gameObject.GetInstanceID ());
 		}
@@ -498,13 +496,13 @@ public class GameController: MonoBehaviour{
 				Destroy (projectile.gameObject);
 			}
 		}
-		GameObject[] structs = GameObject.FindGameObjectsWithTag ("Projectile");
-		foreach(GameObject enemy in structs){
-			Destroy (enemy);
+		GameObject[] projectiles = GameObject.FindGameObjectsWithTag ("Projectile");
+		foreach(GameObject projectile in projectiles){
+			Destroy (projectile);
 		}
-		GameObject[] enemies = GameObject.FindGameObjectsWithTag ("Enemy Projectile");
-		foreach (GameObject enemy in enemies) {
-			Destroy (enemy);
+		GameObject[] enemyProjectiles = GameObject.FindGameObjectsWithTag ("Enemy Projectile");
+		foreach (GameObject enemyProjectile in enemyProjectiles) {
+			Destroy (enemyProjectile);
 		}
 	}
 
@@ -516,8 +514,8 @@ public class GameController: MonoBehaviour{
 	}
 
 	public void ClearAllSparqInstances(){
-		foreach(GameObject spawnPoint in sparqInstances){
-			Destroy (spawnPoint);
+		foreach(GameObject sparqInstance in sparqInstances){
+			Destroy (sparqInstance);
 		}
 		sparqInstances = new List<GameObject>();
 	}
@@ -770,16 +768,16 @@ public class GameController: MonoBehaviour{
 	}
 
 	public void CalculateSimulationCollectPercentage(){
-		int userPlayerNumMap = 0;
-		int userPlayerNumInt = 0;
-		int.TryParse (cloudServices.GetUnlockedMap (), out userPlayerNumMap);
-		int.TryParse (cloudServices.simGrid.map, out userPlayerNumInt);
-		this.eLog ("Map ints: " + userPlayerNumMap.ToString () + ":" + userPlayerNumInt.ToString());
-		if(userPlayerNumMap == userPlayerNumInt){
+		int unlockedMapNumber = 0;
+		int simGridMapNumber = 0;
+		int.TryParse (cloudServices.GetUnlockedMap (), out unlockedMapNumber);
+		int.TryParse (cloudServices.simGrid.map, out simGridMapNumber);
+		this.eLog ("Map ints: " + unlockedMapNumber.ToString () + ":" + simGridMapNumber.ToString());
+		if(unlockedMapNumber == simGridMapNumber){
 			simulationCollectPercentage = 1f;
 		}
 		else{
-			simulationCollectPercentage = Mathf.Pow (Utils.PREVIOUS_MAP_SIM_PERCENT, (userPlayerNumMap - userPlayerNumInt));
+			simulationCollectPercentage = Mathf.Pow (Utils.PREVIOUS_MAP_SIM_PERCENT, (unlockedMapNumber - simGridMapNumber));
 		}
 		this.eLog (simulationCollectPercentage);
 	}
