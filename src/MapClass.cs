@@ -86,13 +86,13 @@ public class MapClass : MonoBehaviour {
     }
 
     public void ClearMapSections() {
-        foreach (var x in buildAreas) {
-            Destroy(x.gameObject);
+        foreach (var buildArea in buildAreas) {
+            Destroy(buildArea.gameObject);
         }
         buildAreas.Clear();
 
-        foreach (var x in goalAreas) {
-            Destroy(x.gameObject);
+        foreach (var goalArea in goalAreas) {
+            Destroy(goalArea.gameObject);
         }
         goalAreas.Clear();
         xMin = xMax = zMin = zMax = 0f;
@@ -122,7 +122,7 @@ public class MapClass : MonoBehaviour {
 
         //Iterate through the goals in order
         List<int> foundRings = new List<int>();
-        int getCount = 1;
+        int goalNumber = 1;
 
         foreach (MapSectionClass section in goalAreas) {
             foreach (KeyValuePair<int, int> kv in section.structures) {
@@ -132,10 +132,10 @@ public class MapClass : MonoBehaviour {
 
                     if (foundRings.IndexOf(ring) != -1) {
                         //a later goal shares a ring with the first goal
-                        if (getCount > 1) {
+                        if (goalNumber > 1) {
                             return true;
                         }
-                    } else if (getCount == 1) {
+                    } else if (goalNumber == 1) {
                         //rings of the first goal
                         foundRings.Add(ring);
                     }
@@ -143,7 +143,7 @@ public class MapClass : MonoBehaviour {
             }
 
             //move on to the next goal
-            getCount++;
+            goalNumber++;
         }
 
         //return false if none are connected or there only one goal
