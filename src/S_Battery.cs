@@ -59,9 +59,9 @@ public class S_Battery : StructureClass {
             Debug.LogError("wtf?");
             return 0;
         }
-        float store = base.StoreEnergy(energy);
+        float energyUnstored = base.StoreEnergy(energy);
         SetBatteryFill();
-        return store;
+        return energyUnstored;
     }
 
     public void SetBatteryFill() {

@@ -304,7 +304,7 @@ public class StructureClass : MonoBehaviour {
 	}
 
 	public virtual void RemoveNullEnemies() {
-		enemiesInRange.RemoveAll(EnemyClass => EnemyClass == null);
+		enemiesInRange.RemoveAll(enemy => enemy == null);
 	}
 
 	public virtual void MakeConnection(int objectID) {
@@ -528,12 +528,12 @@ public class StructureClass : MonoBehaviour {
 
 	public bool RefreshBuildingGroup() {
 		float offset = Camera.main.orthographicSize / 2f;
-		Vector2 offsetVector = gameController.uiController.buildingGroupPrefab.GetComponent<RectTransform>().sizeDelta;
+		Vector2 prefabSizeDelta = gameController.uiController.buildingGroupPrefab.GetComponent<RectTransform>().sizeDelta;
 		buildingGroup.transform.position = Camera.main.WorldToScreenPoint(
 			new Vector3(transform.position.x, 
 				transform.position.y,
 				transform.position.z));
-		return buildingGroup.GetComponent<BuildingGroup> ().RefreshBuildingGroup (offsetVector, offset, !gameController.simulationMode);
+		return buildingGroup.GetComponent<BuildingGroup> ().RefreshBuildingGroup (prefabSizeDelta, offset, !gameController.simulationMode);
 	}
 
 	public void UpgradeTo(string level) {
@@ -597,25 +597,25 @@ public class StructureClass : MonoBehaviour {
 		if (energyPerDay > 0 && !String.IsNullOrEmpty(energyType)) {
 			energyGenerationRate = energyPerDay / 86400d;
 			float adjustmentFactor = 0;
-			int c = 0;
+			int energyTypeCount = 0;
 			if (energyType.Contains ("solar")) {
 				adjustmentFactor += gameController.map.solarRating;
-				c++;
+				energyTypeCount++;
 			}
 			if (energyType.Contains ("wind")) {
 				adjustmentFactor += gameController.map.windRating;
-				c++;
+				energyTypeCount++;
 			}
 			if (energyType.Contains ("bio")) {
 				adjustmentFactor += gameController.map.biomassRating;
-				c++;
+				energyTypeCount++;
 			}
 			if (energyType.Contains ("geo")) {
 				adjustmentFactor += gameController.map.geoRating;
-				c++;
+				energyTypeCount++;
 			}
-			if (c > 0) {
-				energyGenerationRate *= adjustmentFactor/ c;
+			if (energyTypeCount > 0) {
+				energyGenerationRate *= adjustmentFactor/ energyTypeCount;
 			}
 		}
 	}
