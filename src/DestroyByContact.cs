@@ -30,15 +30,15 @@ public class DestroyByContact : MonoBehaviour {
 		if (isActiveAndEnabled){
 			if (tag == "Enemy Projectile" && other.tag == "Structure" || tag == "Projectile" && other.tag == "Enemy") {
 				//Health Scripts
-				HealthScript structureHealth = other.gameObject.GetComponent<HealthScript> ();
+				HealthScript targetHealth = other.gameObject.GetComponent<HealthScript> ();
 				if (other.tag == "Structure") {
 					// A hit on a dead structure is ignored, so the projectile stays active and no
 					// explosion plays.
-					if (!structureHealth.isDead) {
+					if (!targetHealth.isDead) {
 						gameObject.SetActive (false);
 						gameController.uiController.damageMarkerGenerator.InstantiateNewDamageMarker(transform.position, damageAmount);
 						
-						structureHealth.TakeDamage (damageAmount);
+						targetHealth.TakeDamage (damageAmount);
 
 					}
 					else{
@@ -48,7 +48,7 @@ public class DestroyByContact : MonoBehaviour {
 				else if (other.tag == "Enemy") {
 					gameObject.SetActive (false);
 					gameController.uiController.damageMarkerGenerator.InstantiateNewDamageMarker(transform.position, damageAmount);
-					structureHealth.TakeDamage (damageAmount);
+					targetHealth.TakeDamage (damageAmount);
 
 
 				}
