@@ -79,11 +79,11 @@ public class HandleTouch : MonoBehaviour
     public void InitReferences()
     {
 
-        GameObject look;
-        look = GameObject.FindWithTag("GameController");
-        if (look != null)
+        GameObject gameControllerObject;
+        gameControllerObject = GameObject.FindWithTag("GameController");
+        if (gameControllerObject != null)
         {
-            gameController = look.GetComponent<GameController>();
+            gameController = gameControllerObject.GetComponent<GameController>();
         }
         if (gameController == null)
         {
@@ -368,7 +368,7 @@ public class HandleTouch : MonoBehaviour
                         }
                         if (canDrop)
                         {
-                            gameController.SpawnEnemy(new Vector3(ray.origin.x, .01f, ray.origin.z));
+                            gameController.SpawnEnemy(new Vector3(ray.origin.x, Utils.ENEMY_Y_POSITION, ray.origin.z));
                             AudioManager.instance.PlayDropEnemy();
                             gameController.troopDroppedEvent.Invoke(0);
 

@@ -9,7 +9,7 @@ public class TestSimulationManager : MonoBehaviour
 	public Dropdown numberDropdown;
 	public Text timerText;
 	public float dropX = 4;
-	private float dropY = 0.01f;
+	private float dropY = Utils.ENEMY_Y_POSITION;
 	public float dropZ = 5;
 	private DateTime startTime;
 }
