@@ -343,8 +343,7 @@ public class GameController: MonoBehaviour{
 				microGrids [network].energyStorages[objectId] = sc;
 			}
 
-			List<int> connections = sc.connections;  
-			foreach(int connection in connections){
+			foreach(int connection in sc.connections){
 
 				TraverseNetwork (connection, network);
 			}
@@ -389,11 +388,10 @@ public class GameController: MonoBehaviour{
 
 	//Creates a structure, and then adds it to the gameobject simpleList
 	public GameObject CreateStructure(GameObject structureType, Vector3 position, int botIndex){
-		GameObject newStructure = (GameObject)Instantiate(structureType, position, Quaternion.identity);
+		GameObject newStructure = Instantiate(structureType, position, Quaternion.identity);
 		StructureClass sc = newStructure.GetComponent<StructureClass> ();
 		sc.InitUpgradeTo (structureUpgradeManger.dictionary [sc.structureType + "1"], botIndex);
-		HealthScript healthScript = sc.healthScript;
-		healthScript.HealFull ();
+		sc.healthScript.HealFull ();
 		if(buildStartedEvent != null){
 			buildStartedEvent.Invoke (sc.gameObject.GetInstanceID ());
 		}
@@ -412,7 +410,7 @@ public class GameController: MonoBehaviour{
 			this.eError ("Could not find structure prefab");
 			return;
 		}
-		GameObject newStructure = (GameObject)Instantiate(structurePrefab, new Vector3(structureDto.x_position, Utils.STRUCTURE_Y_POSITION, structureDto.z_position), Quaternion.identity);
+		GameObject newStructure = Instantiate(structurePrefab, new Vector3(structureDto.x_position, Utils.STRUCTURE_Y_POSITION, structureDto.z_position), Quaternion.identity);
 		StructureClass sc = newStructure.GetComponent<StructureClass> ();
 		sc.energyInStorage = structureDto.energy_in_storage;
 		var levelStructureUpgrade = structureUpgradeManger.dictionary [structureDto.type + structureDto.level];
@@ -498,13 +496,13 @@ public class GameController: MonoBehaviour{
 				Destroy (projectile.gameObject);
 			}
 		}
-		GameObject[] structs = GameObject.FindGameObjectsWithTag ("Projectile");
-		foreach(GameObject enemy in structs){
-			Destroy (enemy);
+		GameObject[] projectiles = GameObject.FindGameObjectsWithTag ("Projectile");
+		foreach(GameObject projectile in projectiles){
+			Destroy (projectile);
 		}
-		GameObject[] enemies = GameObject.FindGameObjectsWithTag ("Enemy Projectile");
-		foreach (GameObject enemy in enemies) {
-			Destroy (enemy);
+		GameObject[] enemyProjectiles = GameObject.FindGameObjectsWithTag ("Enemy Projectile");
+		foreach (GameObject enemyProjectile in enemyProjectiles) {
+			Destroy (enemyProjectile);
 		}
 	}
 
@@ -516,8 +514,8 @@ public class GameController: MonoBehaviour{
 	}
 
 	public void ClearAllSparqInstances(){
-		foreach(GameObject spawnPoint in sparqInstances){
-			Destroy (spawnPoint);
+		foreach(GameObject sparqInstance in sparqInstances){
+			Destroy (sparqInstance);
 		}
 		sparqInstances = new List<GameObject>();
 	}
@@ -687,7 +685,7 @@ public class GameController: MonoBehaviour{
 		if(enemyOptionManager.dictionary[enemyName].amountLoaded > 0){
 			enemyOptionManager.dictionary [enemyName].amountLoaded--;
 			uiController.enemySpawnButtonDictionary [enemyName].SetAmountLoadedText (enemyOptionManager.dictionary [enemyName].amountLoaded);
-			GameObject enemyMade = (GameObject)Instantiate (enemyTypeToSpawn, vector, Quaternion.identity);
+			GameObject enemyMade = Instantiate (enemyTypeToSpawn, vector, Quaternion.identity);
 			EnemyClass newEnemy = enemyMade.GetComponent<EnemyClass> ();
 			newEnemy.SetStats (enemyOptionManager.dictionary [enemyName]);
 		}
@@ -770,16 +768,16 @@ public class GameController: MonoBehaviour{
 	}
 
 	public void CalculateSimulationCollectPercentage(){
-		int userPlayerNumMap = 0;
-		int userPlayerNumInt = 0;
-		int.TryParse (cloudServices.GetUnlockedMap (), out userPlayerNumMap);
-		int.TryParse (cloudServices.simGrid.map, out userPlayerNumInt);
-		this.eLog ("Map ints: " + userPlayerNumMap.ToString () + ":" + userPlayerNumInt.ToString());
-		if(userPlayerNumMap == userPlayerNumInt){
+		int unlockedMapNumber = 0;
+		int simGridMapNumber = 0;
+		int.TryParse (cloudServices.GetUnlockedMap (), out unlockedMapNumber);
+		int.TryParse (cloudServices.simGrid.map, out simGridMapNumber);
+		this.eLog ("Map ints: " + unlockedMapNumber.ToString () + ":" + simGridMapNumber.ToString());
+		if(unlockedMapNumber == simGridMapNumber){
 			simulationCollectPercentage = 1f;
 		}
 		else{
-			simulationCollectPercentage = Mathf.Pow (Utils.PREVIOUS_MAP_SIM_PERCENT, (userPlayerNumMap - userPlayerNumInt));
+			simulationCollectPercentage = Mathf.Pow (Utils.PREVIOUS_MAP_SIM_PERCENT, (unlockedMapNumber - simGridMapNumber));
 		}
 		this.eLog (simulationCollectPercentage);
 	}
@@ -1208,7 +1206,7 @@ public class GameController: MonoBehaviour{
 	}
 
 	public void CreateSparqInstance(float x, float y){
-		GameObject newSparq = (GameObject)Instantiate (sparqInstancePrefab, new Vector3(x, 1, y), sparqInstancePrefab.transform.rotation);
+		GameObject newSparq = Instantiate (sparqInstancePrefab, new Vector3(x, 1, y), sparqInstancePrefab.transform.rotation);
 		sparqInstances.Add (newSparq);
 		cloudServices.gridDataSet.Put ("sparqInstanceLastCreatedOn", DateTime.UtcNow.ToString("O"));
 	}

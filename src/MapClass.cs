@@ -86,20 +86,20 @@ public class MapClass : MonoBehaviour {
     }
 
     public void ClearMapSections() {
-        foreach (var x in buildAreas) {
-            Destroy(x.gameObject);
+        foreach (var buildArea in buildAreas) {
+            Destroy(buildArea.gameObject);
         }
         buildAreas.Clear();
 
-        foreach (var x in goalAreas) {
-            Destroy(x.gameObject);
+        foreach (var goalArea in goalAreas) {
+            Destroy(goalArea.gameObject);
         }
         goalAreas.Clear();
         xMin = xMax = zMin = zMax = 0f;
     }
 
     private void AddGoal(float width, float height, float x, float z) {
-        GameObject goalAreaGameObject = (GameObject)Instantiate(goalAreaPrefab, new Vector3(x, -0.35f, z), goalAreaPrefab.transform.rotation);
+        GameObject goalAreaGameObject = Instantiate(goalAreaPrefab, new Vector3(x, -0.35f, z), goalAreaPrefab.transform.rotation);
         MapSectionClass goalSection = goalAreaGameObject.GetComponent<MapSectionClass>();
         goalSection.InitMapSection(width, height, this, true);
         goalAreas.Add(goalSection);
@@ -108,7 +108,7 @@ public class MapClass : MonoBehaviour {
     }
 
     private void AddBuildArea(float width, float height, float x, float z) {
-        GameObject buildAreaGameObject = (GameObject)Instantiate(buildAreaPrefab, new Vector3(x, -0.4f, z), buildAreaPrefab.transform.rotation);
+        GameObject buildAreaGameObject = Instantiate(buildAreaPrefab, new Vector3(x, -0.4f, z), buildAreaPrefab.transform.rotation);
         MapSectionClass buildSection = buildAreaGameObject.GetComponent<MapSectionClass>();
         buildSection.InitMapSection(width, height, this, false);
         buildAreas.Add(buildSection);
@@ -122,7 +122,7 @@ public class MapClass : MonoBehaviour {
 
         //Iterate through the goals in order
         List<int> foundRings = new List<int>();
-        int getCount = 1;
+        int goalNumber = 1;
 
         foreach (MapSectionClass section in goalAreas) {
             foreach (KeyValuePair<int, int> kv in section.structures) {
@@ -132,10 +132,10 @@ public class MapClass : MonoBehaviour {
 
                     if (foundRings.IndexOf(ring) != -1) {
                         //a later goal shares a ring with the first goal
-                        if (getCount > 1) {
+                        if (goalNumber > 1) {
                             return true;
                         }
-                    } else if (getCount == 1) {
+                    } else if (goalNumber == 1) {
                         //rings of the first goal
                         foundRings.Add(ring);
                     }
@@ -143,7 +143,7 @@ public class MapClass : MonoBehaviour {
             }
 
             //move on to the next goal
-            getCount++;
+            goalNumber++;
         }
 
         //return false if none are connected or there only one goal
