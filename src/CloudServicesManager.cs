@@ -620,7 +620,7 @@ public class CloudServicesManager : MonoBehaviour
     public void SetupPlayerInfo()
     {
         uiController.SetLoadingBar(0.7f);
-        int count = 0;
+        int step = 0;
         try
         {
             if (gridDataSet.Get("energy") == null && gridDataSet.Get("credits") == null)
@@ -633,69 +633,69 @@ public class CloudServicesManager : MonoBehaviour
             }
 
             // *** Set Panel Loading Bars
-            count = 29;
+            step = 29;
             uiController.programSimulationManager.SetLoadPanelsActive();
 
             // *** Enemy Options
-            count = 24;
+            step = 24;
             gameController.enemyOptionManager = new EnemyOptionManager(gridDataSet);
 
             // *** Purgo Player data
-            count = 30;
+            step = 30;
             uiController.programSimulationManager.SetLoadPanelBars();
-            count = 1;
+            step = 1;
             string upgradeData = string.IsNullOrEmpty(gridDataSet.Get("purgoUpgradeData")) ? "00000000000000" : gridDataSet.Get("purgoUpgradeData");
-            count = 2;
+            step = 2;
             gameController.purgo = new PurgoClass(upgradeData, gameController);
-            count = 34;
+            step = 34;
             gameController.purgo.InitBuilderBots(gridDataSet.Get("bBots"));
 
             // *** Purgo Player data
-            count = 3;
+            step = 3;
             gameController.energy = 0;
             gameController.AdjustEnergy(System.Single.Parse((string.IsNullOrEmpty(gridDataSet.Get("energy")) ? "0" : gridDataSet.Get("energy"))), false);
-            count = 4;
+            step = 4;
             gameController.credits = 0;
             gameController.AdjustCredits(System.Int32.Parse(string.IsNullOrEmpty(gridDataSet.Get("credits")) ? "0" : gridDataSet.Get("credits")), false);
-            count = 5;
+            step = 5;
             gameController.sparqs = 0;
             gameController.AdjustSparqs(System.Int32.Parse(string.IsNullOrEmpty(gridDataSet.Get("sparqs")) ? "0" : gridDataSet.Get("sparqs")), false);
-            count = 6;
+            step = 6;
             uiController.cloakManager.SetCloakedDuration(gameController.purgo.cloakDuration);
-            count = 7;
+            step = 7;
 
-            count = 8;
+            step = 8;
             gameController.LoadSparqInstances(string.IsNullOrEmpty(gridDataSet.Get("sparqInstances")) ? string.Empty : gridDataSet.Get("sparqInstances"), gridDataSet.Get("sparqInstanceLastCreatedOn"));
-            count = 9;
+            step = 9;
             gameController.RecalculatePurgoZbs();
 
-            count = 10;
+            step = 10;
             uiController.SetLoadingBar(0.75f);
             hashId = string.IsNullOrEmpty(gridDataSet.Get("hashId")) ? SHA1Util.SHA1HashStringForUTF8String(SystemInfo.deviceUniqueIdentifier + System.DateTime.UtcNow.ToString()) : gridDataSet.Get("hashId");
-            count = 31;
+            step = 31;
             uiController.mapUIManager.Init();
-            count = 12;
+            step = 12;
             SetAlias(string.IsNullOrEmpty(gridDataSet.Get("alias")) ? "PURGO-" + hashId.Substring(2, 3).ToUpper() + hashId.Substring(10, 5).ToUpper() : gridDataSet.Get("alias"), false);
 
-            count = 32;
+            step = 32;
             uiController.purgoUIManager.Init();
-            count = 14;
+            step = 14;
             canViewReplays = string.IsNullOrEmpty(gridDataSet.Get("canViewReplays")) ? "false" : gridDataSet.Get("canViewReplays");
 
-            count = 15;
+            step = 15;
             AudioManager.instance.soundFx = (string.IsNullOrEmpty(gridDataSet.Get("soundFx")) ? "true" : gridDataSet.Get("soundFx")) == "true";
-            count = 16;
+            step = 16;
             AudioManager.instance.music = (string.IsNullOrEmpty(gridDataSet.Get("music")) ? "true" : gridDataSet.Get("music")) == "true";
-            count = 17;
+            step = 17;
             if (AudioManager.instance.music) { AudioManager.instance.PlayMusic(); }
             else { AudioManager.instance.StopMusic(); }
 
-            count = 19;
+            step = 19;
             viewedLogDate = string.IsNullOrEmpty(gridDataSet.Get("lastViewedLog")) ? 1470000000 : System.Convert.ToInt64(gridDataSet.Get("lastViewedLog")); // 1470000000 ~ Aug 1 2016
 
-            count = 20;
+            step = 20;
             gameController.notificationManager.allowNotifications = (string.IsNullOrEmpty(gridDataSet.Get("allowNotifications")) ? "true" : gridDataSet.Get("allowNotifications")) == "true";
-            count = 25;
+            step = 25;
             if (gameController.notificationManager.allowNotifications)
             {
                 gameController.notificationManager.RegisterDevice();
@@ -705,28 +705,28 @@ public class CloudServicesManager : MonoBehaviour
                 gameController.notificationManager.Unregister();
             }
             uiController.SetLoadingBar(0.8f);
-            count = 21;
+            step = 21;
             uiController.novisShopManager.SetPurgoUpgradeInfo();
-            count = 22;
+            step = 22;
             uiController.settingsPanelManager.Init(false);
-            count = 33;
+            step = 33;
             uiController.worldMapManager.SetUnlocked();
-            count = 23;
+            step = 23;
             uiController.SetupGridUI(GetCurrentMap());
-            count = 27;
+            step = 27;
 
 
-            count = 28;
+            step = 28;
             uiController.SetLoadingBar(0.9f);
             if ((newGame) || gridDataSet.Get("level01") == null || gridDataSet.Get("level01") == "00" || gridDataSet.Get("level01") == "01")
             {
-                count = 35;
+                step = 35;
                 uiController.tutorialManager.InitTutorial("01", "00");
-                count = 36;
+                step = 36;
                 gameController.map.InitMap("01");
-                count = 37;
+                step = 37;
                 playerGrid = new GridsDynamoDTO();
-                count = 38;
+                step = 38;
                 uiController.SetInitializationGameObjectsActive(false);
             }
             else
@@ -754,8 +754,8 @@ public class CloudServicesManager : MonoBehaviour
         catch (System.Exception ex)
         {
             Debug.LogError(ex);
-            uiController.modalPanelGenerator.ErrorExit("Uh oh...the game didn't load properly. Try again later!" + "[" + count + "]", "HS004");
-            gameController.mobileAnalyticsManager.EventErrorOccured("Uh oh...the game didn't load properly. Try again later!", "HS004", count + "||" + ex);
+            uiController.modalPanelGenerator.ErrorExit("Uh oh...the game didn't load properly. Try again later!" + "[" + step + "]", "HS004");
+            gameController.mobileAnalyticsManager.EventErrorOccured("Uh oh...the game didn't load properly. Try again later!", "HS004", step + "||" + ex);
         }
     }
 
