@@ -33,8 +33,8 @@ public class GridDataSet {
         }
     }
 
-    public GridDataSet(CloudServicesManager cognitoSyncInstance) {
-        cloudServices = cognitoSyncInstance;
+    public GridDataSet(CloudServicesManager cloudServicesManager) {
+        cloudServices = cloudServicesManager;
     }
 
     /// <summary>
@@ -79,8 +79,7 @@ public class GridDataSet {
             // A failed read, a failed cast or a failed parse replaces both the memory copy and the
             // file with an empty object.
             try {
-                string tempString = (string)bf.Deserialize(file);
-                dataJson = JSON.Parse(tempString);
+                dataJson = JSON.Parse((string)bf.Deserialize(file));
                 lastModified = File.GetLastWriteTimeUtc(dataPath);
                 file.Close();
             }
