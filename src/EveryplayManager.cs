@@ -170,13 +170,13 @@ public class EveryplayManager : MonoBehaviour
         Everyplay.Show();
     }
 
-    public void StartRecoding()
+    public void StartRecording()
     {
         gameController.infoText.text = "started recording";
         Everyplay.StartRecording();
     }
 
-    public void StopRecoding()
+    public void StopRecording()
     {
         gameController.infoText.text = "stopped recording";
         Everyplay.StopRecording();

@@ -597,7 +597,7 @@ public class GameController: MonoBehaviour{
 		uiController.simulateUIManager.nextGridButton.gameObject.SetActive (false);
 		simulationUnderway = true;
 		uiController.simulateUIManager.clockManager.StartSimulationUnderwayTimer ();
-		EveryplayManager.instance.StartRecoding ();
+		EveryplayManager.instance.StartRecording ();
 		EveryplayManager.instance.TakeThumbnail ();
 		//Reset simulation stats
 		energyCollected = 0;

@@ -275,7 +275,7 @@ public class UIController : MonoBehaviour {
 		if(gameController.simulationUnderway){
 			gameController.lastSimulationId = sr.sim_id;
 			gameController.simulationUnderway = false;
-			EveryplayManager.instance.StopRecoding();
+			EveryplayManager.instance.StopRecording();
 			gameController.AdjustEnergy(sr.energy_collected);
 			gameController.AdjustCredits(sr.credits_earned);
 			cloud.OnSimulationComplete(sr);
