@@ -373,7 +373,7 @@ public class MoreSparqsManager : MonoBehaviour
 
         for (int i = 0; i < partialCode.Length; i++)
         {
-            int currentDigit = (int)partialCode[i];
+            int currentDigit = partialCode[i];
             completeCode += Convert.ToString(currentDigit, 2);
         }
 
