@@ -58,7 +58,7 @@ public class LogPanel : MonoBehaviour {
     }
 
     private void CreateEnemiesUsedPanel(EnemiesUsedDTO euDTO) {
-        GameObject createdPrefab = (GameObject)Instantiate(gameController.enemiesUsedPrefab, gameController.enemiesUsedPrefab.transform.position, gameController.enemiesUsedPrefab.transform.rotation);
+        GameObject createdPrefab = Instantiate(gameController.enemiesUsedPrefab, gameController.enemiesUsedPrefab.transform.position, gameController.enemiesUsedPrefab.transform.rotation);
         createdPrefab.transform.SetParent(enemyGridTransform, false);
         EnemiesUsedPanel euPanel = createdPrefab.GetComponent<EnemiesUsedPanel>();
         euPanel.InitPanel(euDTO.numLoaded, euDTO.numDestroyed, euDTO.type);

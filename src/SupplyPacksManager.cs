@@ -65,7 +65,7 @@ public class SupplyPackPanelManager : MonoBehaviour
 	}
 
 	private void CreatePackContentsPanel(string type, string level, string amount) {
-		GameObject go = (GameObject)Instantiate (packContentsPrefab, packContentsPrefab.transform.position, packContentsPrefab.transform.rotation);
+		GameObject go = Instantiate (packContentsPrefab, packContentsPrefab.transform.position, packContentsPrefab.transform.rotation);
 		go.transform.SetParent (packContentsGridTransform, false);
 		PackContentsPanelManager pcpm = go.GetComponent<PackContentsPanelManager> ();
 		if (pcpm == null) {
@@ -132,7 +132,7 @@ public class SupplyPacksManager : MonoBehaviour
 	}
 
 	private void CreateSupplyPackPanel(SupplyPack sp) {
-		GameObject go = (GameObject)Instantiate (supplyPackPrefab, supplyPackPrefab.transform.position, supplyPackPrefab.transform.rotation);
+		GameObject go = Instantiate (supplyPackPrefab, supplyPackPrefab.transform.position, supplyPackPrefab.transform.rotation);
 		go.transform.SetParent (scrollPanelTransform, false);
 		SupplyPackPanelManager sppm = go.GetComponent<SupplyPackPanelManager> ();
 		if (sppm == null) {

@@ -57,7 +57,7 @@ public class SystemLogsPanel : MonoBehaviour
 
 	private void CreateLogPanel(SimulationResultDTO sr, bool attack)
 	{
-		GameObject go = (GameObject)Instantiate (logPanelPrefab, logPanelPrefab.transform.position, logPanelPrefab.transform.rotation);
+		GameObject go = Instantiate (logPanelPrefab, logPanelPrefab.transform.position, logPanelPrefab.transform.rotation);
 		go.transform.SetParent (scrollPanelTransform, false);
 		go.GetComponent<RectTransform>().offsetMin = new Vector2(panelOffsetX, 0f);
 		go.GetComponent<RectTransform>().offsetMax = new Vector2 (panelOffsetX + 200f, 0f);
