@@ -200,7 +200,7 @@ public class GameController: MonoBehaviour{
 			UpdateEnergy();
 			if(simulationMode){
 				CalculateSimulationCollectPercentage();
-				CalcEnergyAvaialble();
+				CalcEnergyAvailable();
 			}
 			else{
 				uiController.tutorialManager.CheckForAdditionalTutorials();
@@ -758,7 +758,7 @@ public class GameController: MonoBehaviour{
 		}
 	}
 
-	public void CalcEnergyAvaialble(){
+	public void CalcEnergyAvailable(){
 		energyAvailable = 0f;
 		foreach(GameObject structObject in allStructures) {
 			StructureClass structScript = structObject.GetComponent<StructureClass> ();
