@@ -774,7 +774,7 @@ public class LambdaServices : MonoBehaviour {
 			Qualifier = "production"
 		}, (response) =>
 		{			
-			if (response.Exception == null && response.Response != null && response.Response.Payload != null)
+			if (response.Exception == null && response.Response != null && response.Response.Payload != null && !Encoding.UTF8.GetString(response.Response.Payload.ToArray()).Contains("\"errorMessage\""))
 			{
 				string responseString = Encoding.UTF8.GetString(response.Response.Payload.ToArray());
 				this.eInfo("Got Supply Packs "+DateTime.UtcNow.ToString("O"));

@@ -294,4 +294,16 @@ public class SparqsJobTests : SceneTests
 		Assert.Equal(shown[1].supplyPack.description, spm.noviText.text);
 		Assert.Equal(4, spm.supPackPanelDict.Count);
 	}
+
+	[Fact]
+	public void SupplyPacksFailingOnTheBackEndShowSorryAndNoPack()
+	{
+		Veteran();
+		File.WriteAllText(Path.Combine(GameServer.Backend.path, "supply_packs.json"), "[{\"name\": \"Broken Pack\", \"abbreviation\": ");
+		C("click Novis Shop Button");
+		C("click Supply Packs Button");
+		var spm = ui.GetComponentInChildren<SupplyPacksManager>(true);
+		Assert.Equal("Sorry, I can't sell packs right now. Try again later!", spm.noviText.text);
+		Assert.Empty(spm.scrollPanelTransform.GetComponentsInChildren<SupplyPackPanelManager>());
+	}
 }
